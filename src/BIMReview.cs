@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using AC.Applications.StruWalker;
 using AC.Applications.StruWalker.Controls;
 using AC.Applications.StruWalker.Controls.Profiles;
-using ACE;
 using Tekla.Structures.Model;
 using Tekla.Structures.Plugins;
 using tsm = Tekla.Structures.Model;

@@ -365,6 +365,10 @@ namespace BIMReview
                 // create BIMReview model entities from the Tekla model objects
 
                 returnVal = ProcessTeklaModel(teklaModel, struwalkerDocument.Models.First(), (int)options["selected_parts_only"] > 0, progressForm);
+                if (AttachDrawingsChecked)
+                {
+                    AttachDrawings(teklaModel, struwalkerDocument.Models.First(), (int)options["selected_parts_only"] > 0, DrawingOutputFolder);
+                }
 
                 struwalkerDocument.Models.First().ModelTransform = Matrix4.Identity;
 

@@ -28,7 +28,7 @@ namespace BIMReview
             this.mTabControl.BackColor = this.mParametersPage.BackColor;  // For some reason doesn't work in designer
 
             // Set translations
-            mOutputPathTextBox.Text = BIMReviewStrings.OutputFilePathCaption;
+            mOutputPathCheckbox.Text = BIMReviewStrings.OutputFilePathCaption;
             mSelectedOnlyCheckBox.Text = BIMReviewStrings.SelectedObjectsOnlyCaption;
             mAttachDrawingCheckBox.Text = BIMReviewStrings.AttachDXFFilesCaption;
             mDrawingFolderCheckBox.Text = BIMReviewStrings.DXFFileFolderCaption;
@@ -237,6 +237,7 @@ namespace BIMReview
             this.mTabControl = new System.Windows.Forms.TabControl();
             this.mParametersPage = new System.Windows.Forms.TabPage();
             this.mReportPropertiesButton = new System.Windows.Forms.Button();
+            this.mUserAttributesButton = new System.Windows.Forms.Button();
             this.mProfileNamingPage = new System.Windows.Forms.TabPage();
             this.mNewPlateProfileTextBox = new System.Windows.Forms.TextBox();
             this.mPlateProfilePrefixesTextBox = new System.Windows.Forms.TextBox();
@@ -546,6 +547,7 @@ namespace BIMReview
             this.structuresExtender.SetBindPropertyName(this.mParametersPage, null);
             this.mParametersPage.Controls.Add(this.mOutputPathCheckbox);
             this.mParametersPage.Controls.Add(this.mReportPropertiesButton);
+            this.mParametersPage.Controls.Add(this.mUserAttributesButton);
             this.mParametersPage.Controls.Add(this.mOutputPathTextBox);
             this.mParametersPage.Controls.Add(this.mBrowseDrawingButton);
             this.mParametersPage.Controls.Add(this.mOutputBrowseButton);
@@ -583,6 +585,16 @@ namespace BIMReview
         "bswx file.");
             this.mReportPropertiesButton.UseVisualStyleBackColor = true;
             this.mReportPropertiesButton.Click += new System.EventHandler(this.ReportPropertiesButton_Click);
+            // 
+            // mUserAttributesButton
+            // 
+            this.mUserAttributesButton.Location = new System.Drawing.Point(156, 188);
+            this.mUserAttributesButton.Name = "mUserAttributesButton";
+            this.mUserAttributesButton.Size = new System.Drawing.Size(144, 23);
+            this.mUserAttributesButton.TabIndex = 17;
+            this.mUserAttributesButton.Text = "User Attributes...";
+            this.mUserAttributesButton.UseVisualStyleBackColor = true;
+            this.mUserAttributesButton.Click += new System.EventHandler(this.UserAttributesButton_Click);
             // 
             // mProfileNamingPage
             // 
@@ -808,6 +820,7 @@ namespace BIMReview
         private System.Windows.Forms.CheckBox mNewPlateProfilePrefixCheckBox;
         private System.Windows.Forms.TextBox mNewPlateProfileTextBox;
         private System.Windows.Forms.Button mReportPropertiesButton;
+        private System.Windows.Forms.Button mUserAttributesButton;
         private System.Windows.Forms.ToolTip mToolTip;
         private System.Windows.Forms.TabPage mModelPage;
         private System.Windows.Forms.CheckBox mSplitBoltsOptionCheckBox;

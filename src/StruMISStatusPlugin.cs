@@ -214,11 +214,7 @@ namespace BIMReview
         {
             // The model-specific file is tried first, then the Global folder; the first one found
             // wins.
-            var programFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-            @"LorviVia Software Ltd\BIMReview\");
-            var connectionsFolder = Path.Combine(programFolder, @"StruMISTekla_Connections");
-            var localConnectionsFolder = Path.Combine(connectionsFolder, teklaModelName);
-            var xmlPath = Path.Combine(localConnectionsFolder, "StruMISConnectionSettings.xml");
+            var xmlPath = GetSettingsFilePath(teklaModelName);
 
             if (File.Exists(xmlPath))
             {
@@ -226,8 +222,7 @@ namespace BIMReview
             }
 
             //if the settings file is not present in the model folder, look in the global settings folder
-            localConnectionsFolder = Path.Combine(connectionsFolder, "Global");
-            xmlPath = Path.Combine(localConnectionsFolder, "StruMISConnectionSettings.xml");
+            xmlPath = GetSettingsFilePath("Global");
 
             if (File.Exists(xmlPath))
             {
@@ -237,6 +232,19 @@ namespace BIMReview
             return null;
         }
 
+
+        /// <summary>
+        /// Path of the settings file in the given connections folder (a model name or "Global")
+        /// under the common application data folder; StruMISSettingsForm writes it there.
+        /// </summary>
+        internal static string GetSettingsFilePath(string folderName)
+        {
+            var programFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
+            @"LorviVia Software Ltd\BIMReview\");
+            var connectionsFolder = Path.Combine(programFolder, @"StruMISTekla_Connections");
+            var localConnectionsFolder = Path.Combine(connectionsFolder, folderName);
+            return Path.Combine(localConnectionsFolder, "StruMISConnectionSettings.xml");
+        }
 
         /// <summary>
         /// Parses the settings xml to return the connection string

@@ -485,10 +485,8 @@ namespace BIMReview
             StruWalker.AttributeDefinition attribute = struwalkerModel.GetAttributeDefinitionByName( userAttribute.Value.Item1 ) ??
                                                        struwalkerModel.AddUserAttributeDefinition( userAttribute.Value.Item1, typeof( String ) );
 
-            // userAttribute.Value here is the whole tuple, so the text appended comes from
-            // Tuple.ToString.
             if ( attribute.Key == null )
-                attribute.Key = "EUA" + userAttribute.Value;
+                attribute.Key = "EUA" + userAttribute.Value.Item1;
 
             return attribute;
         }
@@ -504,7 +502,7 @@ namespace BIMReview
                                                        struwalkerModel.AddUserAttributeDefinition( userAttribute.Value.Item1, typeof( float ) );
 
             if ( attribute.Key == null )
-                attribute.Key = "EUA" + userAttribute.Value;
+                attribute.Key = "EUA" + userAttribute.Value.Item1;
 
             return attribute;
         }
@@ -536,7 +534,7 @@ namespace BIMReview
             }
 
             if ( attribute.Key == null )
-                attribute.Key = "EUA" + userAttribute.Value;
+                attribute.Key = "EUA" + userAttribute.Value.Item1;
 
             return attribute;
         }
@@ -555,7 +553,7 @@ namespace BIMReview
             }
 
             if ( attribute.Key == null )
-                attribute.Key = "EUA" + userAttribute.Value;
+                attribute.Key = "EUA" + userAttribute.Value.Item1;
 
             return attribute;
         }
@@ -656,7 +654,7 @@ namespace BIMReview
 
                 if ( struwalkerAttribute != null )
                 {
-                    Object value = null;
+                    object value = null;
                     if ( struwalkerEntity.GetAttribute( struwalkerAttribute, out value ) )
                     {
                         // Dispatches on the viewer definition's DataType, not on the
@@ -712,7 +710,7 @@ namespace BIMReview
 
                 if ( struwalkerAttribute != null )
                 {
-                    Object value = null;
+                    object value = null;
                     // Reads by the definition's Key string, whereas the part overload passes the
                     // definition object.
                     if ( struwalkerAssembly.GetAttribute( struwalkerAttribute.Key, out value ) )
@@ -747,6 +745,87 @@ namespace BIMReview
                 }
             }
 
+        }
+
+        /// <summary>
+        /// Reads the object's user attributes (user properties) and report properties for export, keyed
+        /// by the Key of the review definition each one lands on. The "Date", "Integer" and "Double" tags
+        /// pick the definition helper; any other tag is read as text. Values the object does not have are
+        /// left out, and a later entry for the same definition replaces an earlier one.
+        /// </summary>
+        public Dictionary<string, object> GetExportAttributeValues( ModelObject teklaObject, StruWalker.StruWalkerModel struwalkerModel )
+        {
+            Dictionary<string, object> values = new Dictionary<string, object>();
+
+            foreach ( KeyValuePair<string, Tuple<string, string>> userAttribute in mUserAttributeDefinitions )
+            {
+                AddExportAttributeValue( values, teklaObject, struwalkerModel, userAttribute, false );
+            }
+            foreach ( KeyValuePair<string, Tuple<string, string>> reportProperty in mReportPropertyDefinitions )
+            {
+                AddExportAttributeValue( values, teklaObject, struwalkerModel, reportProperty, true );
+            }
+
+            return values;
+        }
+
+        private void AddExportAttributeValue( Dictionary<string, object> values, ModelObject teklaObject, StruWalker.StruWalkerModel struwalkerModel,
+                                              KeyValuePair<string, Tuple<string, string>> attribute, bool isReportProperty )
+        {
+            StruWalker.AttributeDefinition definition;
+            object value = null;
+
+            if ( attribute.Value.Item2 == "Date" || attribute.Value.Item2 == "Integer" )
+            {
+                definition = ( attribute.Value.Item2 == "Date" ) ?
+                             ( isReportProperty ? GetDateAttributeDefinition( struwalkerModel, attribute ) : GetDateUserAttributeDefinition( struwalkerModel, attribute ) ) :
+                             ( isReportProperty ? GetIntegerAttributeDefinition( struwalkerModel, attribute ) : GetIntegerUserAttributeDefinition( struwalkerModel, attribute ) );
+                int intValue = 0;
+                if ( isReportProperty ? teklaObject.GetReportProperty( attribute.Key, ref intValue ) : teklaObject.GetUserProperty( attribute.Key, ref intValue ) )
+                    value = intValue;
+            }
+            else if ( attribute.Value.Item2 == "Double" )
+            {
+                definition = isReportProperty ? GetDoubleAttributeDefinition( struwalkerModel, attribute ) : GetDoubleUserAttributeDefinition( struwalkerModel, attribute );
+                double doubleValue = 0.0;
+                if ( isReportProperty ? teklaObject.GetReportProperty( attribute.Key, ref doubleValue ) : teklaObject.GetUserProperty( attribute.Key, ref doubleValue ) )
+                    value = doubleValue;
+            }
+            else
+            {
+                definition = isReportProperty ? GetStringAttributeDefinition( struwalkerModel, attribute ) : GetStringUserAttributeDefinition( struwalkerModel, attribute );
+                string stringValue = string.Empty;
+                if ( isReportProperty ? teklaObject.GetReportProperty( attribute.Key, ref stringValue ) : teklaObject.GetUserProperty( attribute.Key, ref stringValue ) )
+                    value = stringValue;
+            }
+
+            if ( value != null )
+                values[definition.Key] = ConvertAttributeValue( definition.DataType, value );
+        }
+
+        /// <summary>
+        /// Converts a value read from the model to a review definition's data type. Dates are read as
+        /// whole seconds since UnixEpochTIme, and numbers as flags are true when not zero. Lengths, areas,
+        /// volumes and masses are read in millimetres and kilograms.
+        /// </summary>
+        internal static object ConvertAttributeValue( Type dataType, object value )
+        {
+            IFormatProvider invariant = System.Globalization.CultureInfo.InvariantCulture;
+
+            if ( dataType == typeof( DateTime ) )
+                return UnixEpochTIme.AddSeconds( Convert.ToDouble( value, invariant ) );
+            if ( dataType == typeof( Boolean ) )
+                return Convert.ToDouble( value, invariant ) != 0.0;
+            if ( dataType == typeof( AC.Shared.Utility.Length ) )
+                return (AC.Shared.Utility.Length)Convert.ToDouble( value, invariant );
+            if ( dataType == typeof( AC.Shared.Utility.Area ) )
+                return (AC.Shared.Utility.Area)Convert.ToDouble( value, invariant );
+            if ( dataType == typeof( AC.Shared.Utility.Volume ) )
+                return (AC.Shared.Utility.Volume)Convert.ToDouble( value, invariant );
+            if ( dataType == typeof( AC.Shared.Utility.Mass ) )
+                return (AC.Shared.Utility.Mass)Convert.ToDouble( value, invariant );
+
+            return Convert.ChangeType( value, dataType, invariant );
         }
 
         /// <summary>

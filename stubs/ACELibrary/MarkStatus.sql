@@ -1,0 +1,38 @@
+-- Replacement for the StruMIS data access library that cannot be had: the one table that
+-- ContractMark.GetMarkStatusForTekla reads. Columns are those UserAttributeLogic's part and
+-- assembly maps read: DATETIME for dates, BOOLEAN (TINYINT(1), read as Boolean) for flags,
+-- VARCHAR for the rest. EntityType is 2 for assemblies, 3 for parts.
+CREATE TABLE IF NOT EXISTS MarkStatus (
+    GUID                          VARCHAR(64)  NULL,
+    Contract                      VARCHAR(64)  NULL,
+    EntityType                    TINYINT UNSIGNED NULL,
+    DateCut                       DATETIME     NULL,
+    DateReceived                  DATETIME     NULL,
+    DateReleased                  DATETIME     NULL,
+    DateCompleted                 DATETIME     NULL,
+    DateFabricated                DATETIME     NULL,
+    DateDeliveredToSite           DATETIME     NULL,
+    OnHold                        BOOLEAN      NULL,
+    Covered                       BOOLEAN      NULL,
+    Received                      BOOLEAN      NULL,
+    OnSite                        BOOLEAN      NULL,
+    Invoiced                      BOOLEAN      NULL,
+    FabricatedBy                  VARCHAR(255) NULL,
+    CurrentProcess                VARCHAR(255) NULL,
+    CurrentLocation               VARCHAR(255) NULL,
+    QSCategory                    VARCHAR(255) NULL,
+    QSUnit                        VARCHAR(255) NULL,
+    PurchaseOrder                 VARCHAR(255) NULL,
+    Supplier                      VARCHAR(255) NULL,
+    CuttingPlan                   VARCHAR(255) NULL,
+    InventoryStatus               VARCHAR(255) NULL,
+    HeatReference                 VARCHAR(255) NULL,
+    CountryOfOrigin               VARCHAR(255) NULL,
+    SerialTrack                   VARCHAR(255) NULL,
+    DocumentDrawingStatus         VARCHAR(255) NULL,
+    CEMark                        VARCHAR(255) NULL,
+    CertificateNumber             VARCHAR(255) NULL,
+    DocumentNumber                VARCHAR(255) NULL,
+    FabricatorCECertificateNumber VARCHAR(255) NULL,
+    INDEX (Contract, EntityType, GUID)
+);
