@@ -5,7 +5,6 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using System.Xml;
 using System.Xml.Linq;
 
 using Tekla.Structures.Model;
@@ -57,21 +56,8 @@ namespace BIMReview
 
         private static string GetConnectedModelName()
         {
-            try
-            {
-                Model model = new Model();
-                if (model.GetConnectionStatus())
-                {
-                    string name = model.GetInfo().ModelName;
-                    return string.IsNullOrEmpty(name) ? null : name;
-                }
-            }
-            catch (Exception)
-            {
-                // A host that cannot be reached counts as no model: only Global is offered.
-            }
-
-            return null;
+            Model model = new Model();
+            return model.GetConnectionStatus() ? model.GetInfo().ModelName : null;
         }
 
         private static string AttributeValue(XElement element, string name)
@@ -91,14 +77,7 @@ namespace BIMReview
 
             if (File.Exists(path))
             {
-                try
-                {
-                    root = XElement.Load(path);
-                }
-                catch (XmlException ex)
-                {
-                    MessageBox.Show("The settings file could not be read: " + ex.Message, this.Text);
-                }
+                root = XElement.Load(path);
             }
 
             XElement sqlNode = (root != null) ? root.Element("SQLDirect") : null;
@@ -167,32 +146,6 @@ namespace BIMReview
             return root;
         }
 
-        /// <summary>
-        /// Returns a message for settings the plug-in cannot use, or null. The plug-in joins the
-        /// contract and the connection with a comma and splits them again, so none of the values
-        /// that go into that text may hold a comma.
-        /// </summary>
-        private string ValidateSettings()
-        {
-            if (this.mContractTextBox.Text.Trim().Length == 0)
-            {
-                return "Enter the contract.";
-            }
-
-            TextBox[] joinedTextBoxes = this.mSqlDirectRadioButton.Checked
-                ? new[] { this.mContractTextBox, this.mServerTextBox, this.mDatabaseTextBox, this.mUsernameTextBox, this.mPasswordTextBox }
-                : new[] { this.mContractTextBox, this.mAddressTextBox };
-            foreach (TextBox textBox in joinedTextBoxes)
-            {
-                if (textBox.Enabled && textBox.Text.Contains(","))
-                {
-                    return "The contract and the connection values cannot contain a comma.";
-                }
-            }
-
-            return null;
-        }
-
         private void UpdateEnabledState()
         {
             bool sqlDirect = this.mSqlDirectRadioButton.Checked;
@@ -222,29 +175,13 @@ namespace BIMReview
         }
 
         /// <summary>
-        /// Writes the file (creating its folders) and closes. Settings the plug-in cannot use, or
-        /// a failed write, show a message and keep the dialog open.
+        /// Writes the file (creating its folders) and closes.
         /// </summary>
         private void OkButton_Click(object sender, EventArgs e)
         {
-            string problem = this.ValidateSettings();
-            if (problem != null)
-            {
-                MessageBox.Show(problem, this.Text);
-                return;
-            }
-
             string path = StruMISStatusPlugin.GetSettingsFilePath(this.SelectedFolderName);
-            try
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                this.BuildSettingsXml().Save(path);
-            }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-            {
-                MessageBox.Show("The settings could not be saved: " + ex.Message, this.Text);
-                return;
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            this.BuildSettingsXml().Save(path);
 
             this.DialogResult = DialogResult.OK;
             this.Close();

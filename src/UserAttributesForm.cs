@@ -25,9 +25,6 @@ namespace BIMReview
 
         private readonly bool mReportProperties;
 
-        /// <summary>
-        /// The open model's folder, or null when no model is connected (then nothing can be saved).
-        /// </summary>
         private readonly string mModelFolder;
 
         /// <summary>
@@ -45,22 +42,8 @@ namespace BIMReview
 
             this.Text = reportProperties ? "Report Properties" : "User Attributes";
 
-            Model model = new Model();
-            if (model.GetConnectionStatus())
-            {
-                this.mModelFolder = model.GetInfo().ModelPath;
-            }
-
-            if (string.IsNullOrEmpty(this.mModelFolder))
-            {
-                this.mModelFolder = null;
-                this.mOkButton.Enabled = false;
-            }
-            else
-            {
-                this.LoadRows();
-            }
-
+            this.mModelFolder = new Model().GetInfo().ModelPath;
+            this.LoadRows();
             this.UpdateDataTypeComboBox();
         }
 
@@ -72,29 +55,6 @@ namespace BIMReview
             }
         }
 
-        /// <summary>
-        /// One of DataTypes matched without regard to case; empty becomes "String", and any other
-        /// text from a hand-written file is kept as it is.
-        /// </summary>
-        private static string NormalizeDataType(string dataType)
-        {
-            string trimmed = (dataType ?? string.Empty).Trim();
-            if (trimmed.Length == 0)
-            {
-                return DataTypes[0];
-            }
-
-            foreach (string known in DataTypes)
-            {
-                if (string.Equals(known, trimmed, StringComparison.OrdinalIgnoreCase))
-                {
-                    return known;
-                }
-            }
-
-            return trimmed;
-        }
-
         private static string CellText(DataGridViewRow row, DataGridViewColumn column)
         {
             object value = row.Cells[column.Index].Value;
@@ -103,29 +63,19 @@ namespace BIMReview
 
         private void LoadRows()
         {
-            Dictionary<string, Tuple<string, string>> definitions;
-            try
-            {
-                definitions = this.mReportProperties
-                    ? UserAttributeLogic.LoadBIMReviewExportPropertiesFile(this.mModelFolder)
-                    : UserAttributeLogic.LoadBIMReviewExportAttributesFile(this.mModelFolder);
-            }
-            catch (Exception ex)
-            {
-                // The loader throws on bad XML, a missing Key or DisplayName, or a repeated key.
-                MessageBox.Show("The file " + this.FilePath + " could not be read: " + ex.Message, this.Text);
-                return;
-            }
+            Dictionary<string, Tuple<string, string>> definitions = this.mReportProperties
+                ? UserAttributeLogic.LoadBIMReviewExportPropertiesFile(this.mModelFolder)
+                : UserAttributeLogic.LoadBIMReviewExportAttributesFile(this.mModelFolder);
 
             foreach (KeyValuePair<string, Tuple<string, string>> definition in definitions)
             {
-                this.mAttributesGrid.Rows.Add(definition.Key, definition.Value.Item1, NormalizeDataType(definition.Value.Item2));
+                this.mAttributesGrid.Rows.Add(definition.Key, definition.Value.Item1, definition.Value.Item2);
             }
         }
 
         /// <summary>
         /// The file content, or null after telling the user of a repeated key (the loader throws
-        /// on duplicates). Rows with an empty key are skipped; an empty display name takes the key.
+        /// on duplicates). Rows with an empty key are skipped.
         /// </summary>
         private XElement BuildXml()
         {
@@ -151,11 +101,10 @@ namespace BIMReview
                     return null;
                 }
 
-                string displayName = CellText(row, this.mDisplayNameColumn).Trim();
                 root.Add(new XElement("Attribute",
                     new XAttribute("Key", key),
-                    new XAttribute("DisplayName", displayName.Length > 0 ? displayName : key),
-                    new XAttribute("DataType", NormalizeDataType(CellText(row, this.mDataTypeColumn)))));
+                    new XAttribute("DisplayName", CellText(row, this.mDisplayNameColumn).Trim()),
+                    new XAttribute("DataType", CellText(row, this.mDataTypeColumn))));
             }
 
             return root;
@@ -207,8 +156,7 @@ namespace BIMReview
         }
 
         /// <summary>
-        /// Writes the file and closes. A repeated key or a failed write shows a message and keeps
-        /// the dialog open.
+        /// Writes the file and closes. A repeated key shows a message and keeps the dialog open.
         /// </summary>
         private void OkButton_Click(object sender, EventArgs e)
         {
@@ -220,15 +168,7 @@ namespace BIMReview
                 return;
             }
 
-            try
-            {
-                root.Save(this.FilePath);
-            }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
-            {
-                MessageBox.Show("The file " + this.FilePath + " could not be written: " + ex.Message, this.Text);
-                return;
-            }
+            root.Save(this.FilePath);
 
             this.DialogResult = DialogResult.OK;
             this.Close();
