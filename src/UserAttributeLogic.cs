@@ -844,7 +844,7 @@ namespace BIMReview
                     // through to ToString in the final branch.
                     if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.Boolean ) )
                     {
-                        teklaPart.SetUserProperty( statusAttribute.Value, ( (Boolean)statusRow[statusAttribute.Key] ) ? 0 : 1 );
+                        teklaPart.SetUserProperty( statusAttribute.Value, ( (Boolean)statusRow[statusAttribute.Key] ) ? 1 : 0 );
                     } 
                     else if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.Double ) )
                     {
@@ -880,7 +880,7 @@ namespace BIMReview
                 {
                     if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.Boolean ) )
                     {
-                        teklaAssembly.SetUserProperty( statusAttribute.Value, ( (Boolean)statusRow[statusAttribute.Key] ) ? 0 : 1 );
+                        teklaAssembly.SetUserProperty( statusAttribute.Value, ( (Boolean)statusRow[statusAttribute.Key] ) ? 1 : 0 );
                     }
                     else if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.Double ) )
                     {

@@ -49,19 +49,9 @@ namespace Tekla.Structures.Dialog
             BindingOf(control).AttributeName = value;
         }
 
-        public string GetAttributeName(Control control)
-        {
-            return BindingOf(control).AttributeName;
-        }
-
         public void SetAttributeTypeName(Control control, string value)
         {
             BindingOf(control).AttributeTypeName = value;
-        }
-
-        public string GetAttributeTypeName(Control control)
-        {
-            return BindingOf(control).AttributeTypeName;
         }
 
         public void SetBindPropertyName(Control control, string value)
@@ -69,19 +59,9 @@ namespace Tekla.Structures.Dialog
             BindingOf(control).BindPropertyName = value;
         }
 
-        public string GetBindPropertyName(Control control)
-        {
-            return BindingOf(control).BindPropertyName;
-        }
-
         public void SetIsFilter(Control control, bool value)
         {
             BindingOf(control).IsFilter = value;
-        }
-
-        public bool GetIsFilter(Control control)
-        {
-            return BindingOf(control).IsFilter;
         }
 
         internal IEnumerable<Control> FilterControls()

@@ -74,7 +74,8 @@ namespace BIMReview.Tests
                 var macros = Path.Combine(model.Folder, "macros");
                 Directory.CreateDirectory(Path.Combine(macros, "modeling"));
                 model.Edit(root => root.Element("Options").Add(new XElement("Option", new XAttribute("Name", "XS_MACRO_DIRECTORY"), new XAttribute("Value", macros))));
-                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000010", 2, Tuple.Create("FabricatedBy", (object)"Shop 1"), Tuple.Create("DateReleased", (object)new DateTime(2024, 5, 6)));
+                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000010", 2, Tuple.Create("FabricatedBy", (object)"Shop 1"), Tuple.Create("DateReleased", (object)new DateTime(2024, 5, 6)),
+                             Tuple.Create("OnHold", (object)true));
                 InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Steel Co"), Tuple.Create("DateCut", (object)new DateTime(2024, 5, 1)));
                 InsertStatus("other contract", "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Wrong Co"));
 
@@ -82,6 +83,8 @@ namespace BIMReview.Tests
                 Assert.True(plugin.Run(plugin.DefineInput()));
 
                 Assert.Equal("Shop 1", model.UserProperty(10, UserAttributeLogic.StrumisAssemblyFabricatedBy));
+                // Flags are 1 for true, as the import writes them too.
+                Assert.Equal("1", model.UserProperty(10, UserAttributeLogic.StrumisAssemblyOnHold));
                 Assert.Equal(Seconds(new DateTime(2024, 5, 6)), double.Parse(model.UserProperty(10, UserAttributeLogic.StrumisDateReleased), CultureInfo.InvariantCulture));
                 Assert.Equal("Steel Co", model.UserProperty(1, UserAttributeLogic.StrumisSupplierName));
                 Assert.Equal(Seconds(new DateTime(2024, 5, 1)), double.Parse(model.UserProperty(1, UserAttributeLogic.StrumisDateCut), CultureInfo.InvariantCulture));
