@@ -25,7 +25,7 @@ namespace BIMReview.Tests
                     Assert.Contains(BIMReviewStrings.ImportCompleteCaption, dialogs.Messages);
                 }
 
-                Assert.Equal(3, StruWalkerDocument.DeserializeFromFile(exported, null).Models[0].Assemblies.Single().Entities.Count());
+                Assert.Equal(4, StruWalkerDocument.DeserializeFromFile(exported, null).Models[0].Assemblies.Single().Entities.Count());
                 Assert.Equal("checked on site", model.UserProperty(1, "Comment"));
             }
         }

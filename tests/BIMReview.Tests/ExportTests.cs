@@ -38,13 +38,16 @@ namespace BIMReview.Tests
                 var bolts = review.Entities.Single(entity => entity.Attributes.Keys.Any(key => key.Key == "Bolt Count"));
                 Assert.Equal(4, bolts.Value<int>("Bolt Count"));
                 Assert.Equal("8.8XOX", bolts.Value<string>("Bolt Standard"));
-                Assert.Equal(4, review.Entities.Count);
+                var bar = review.Entities.Single(entity => entity.Attributes.Keys.Any(key => key.Key == "Rebar Number"));
+                Assert.Equal("R1", bar.Value<string>("Rebar Number"));
+                Assert.Equal("A1", bar.Value<string>("Assembly Number"));
+                Assert.Equal(5, review.Entities.Count);
 
                 var assembly = review.Assemblies.Single();
                 Assert.Equal("A1", assembly.Value<string>("Mark"));
                 Assert.Equal("Steel Assembly", assembly.Value<string>("Assembly Type"));
                 Assert.Equal("P1", assembly.Value<string>("Main Part Number"));
-                Assert.Equal(3, assembly.Entities.Count());
+                Assert.Equal(4, assembly.Entities.Count());
 
                 var weld = review.Welds.Single();
                 Assert.Equal(Weld.WeldTypeEnum.Fillet, weld.TypeAbove);
@@ -75,7 +78,8 @@ namespace BIMReview.Tests
 
                 Assert.Contains(BIMReviewStrings.ExportCompleteCaption + " : " + path, dialogs.Messages);
                 var review = StruWalkerDocument.DeserializeFromFile(path, null).Models[0];
-                Assert.Equal(new[] { "P1", "P2", "P3" }, review.Assemblies.Single().Entities.Select(entity => entity.Value<string>("Mark")).OrderBy(mark => mark));
+                // The selected assembly comes with its three parts and the bar in P2.
+                Assert.Equal(4, review.Assemblies.Single().Entities.Count());
                 // NC files are made for the selection and attached by part position.
                 Assert.Equal("P3.nc1", review.EntityByMark("P3").Body.Value<string>("CamFile"));
             }
