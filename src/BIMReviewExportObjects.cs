@@ -172,14 +172,13 @@ namespace BIMReview
         /// </summary>
         private ReviewAssembly GetAssembly(PartAssembly teklaAssembly, StruWalkerModel struwalkerModel)
         {
-            ReviewAssembly struwalkerAssembly;
             if (ProcessedAssemblyIDs.Contains(teklaAssembly.Identifier.ID))
             {
                 return mAssemblyMap[teklaAssembly.Identifier.ID];
             }
             ProcessedAssemblyIDs.Add(teklaAssembly.Identifier.ID);
 
-            struwalkerAssembly = new ReviewAssembly(struwalkerModel);
+            var struwalkerAssembly = new ReviewAssembly(struwalkerModel);
             foreach (var attribute in GetObjectAttributes(teklaAssembly, struwalkerModel, TeklaAttributes.AssemblyStringReportProperties, TeklaAttributes.AssemblyDoubleReportProperties, TeklaAttributes.AssemblyIntegerReportProperties))
             {
                 struwalkerAssembly.SetAttribute(attribute.Key, attribute.Value);
