@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using MySqlConnector;
@@ -21,12 +24,13 @@ namespace BIMReview.Tests
         }
 
         /// <summary>
-        /// The model's own settings file, pointing at the test database; removed afterwards.
+        /// The model's own settings file, pointing at the test database (with the SQL login unless
+        /// another connection element is given); removed afterwards.
         /// </summary>
-        private static IDisposable WriteSettings(TestModel model)
+        private static IDisposable WriteSettings(TestModel model, XElement connection = null)
         {
             var settings = new XElement("StruMISConnectionSettings", new XAttribute("Contract", model.Name),
-                new XElement("SQLDirect", new XAttribute("Server", Setting("STRUMIS_TEST_SERVER")), new XAttribute("Database", Setting("STRUMIS_TEST_DATABASE")),
+                connection ?? new XElement("SQLDirect", new XAttribute("Server", Setting("STRUMIS_TEST_SERVER")), new XAttribute("Database", Setting("STRUMIS_TEST_DATABASE")),
                     new XAttribute("SQLSecurity", "True"), new XAttribute("Username", Setting("STRUMIS_TEST_USER")), new XAttribute("Password", Setting("STRUMIS_TEST_PASSWORD"))));
             var path = StruMISStatusPlugin.GetSettingsFilePath(model.Name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -34,16 +38,41 @@ namespace BIMReview.Tests
             return new Cleanup(() => Directory.Delete(Path.GetDirectoryName(path), true));
         }
 
-        private static void InsertStatus(string contract, string guid, int entityType, params Tuple<string, object>[] columns)
+        private static string TestDatabase()
         {
-            var connection = new MySqlConnectionStringBuilder
+            return new MySqlConnectionStringBuilder
             {
                 Server = Setting("STRUMIS_TEST_SERVER"),
                 Database = Setting("STRUMIS_TEST_DATABASE"),
                 UserID = Setting("STRUMIS_TEST_USER"),
                 Password = Setting("STRUMIS_TEST_PASSWORD")
-            };
-            using (var db = new MySqlConnection(connection.ConnectionString))
+            }.ConnectionString;
+        }
+
+        /// <summary>
+        /// The web-service stand-in on a free port of this machine, answering from the test
+        /// database; stopped afterwards.
+        /// </summary>
+        private static IDisposable StartWebService(out string address)
+        {
+            var freePort = new TcpListener(IPAddress.Loopback, 0);
+            freePort.Start();
+            address = "http://localhost:" + ((IPEndPoint)freePort.LocalEndpoint).Port + "/strumis/";
+            freePort.Stop();
+
+            var program = Path.Combine(Path.GetDirectoryName(typeof(StruMISTests).Assembly.Location), "StruMISWebService.exe");
+            var service = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\"", program, address, TestDatabase()))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            });
+            service.StandardOutput.ReadLine();   // "Listening on ..."
+            return new Cleanup(() => service.Kill());
+        }
+
+        private static void InsertStatus(string contract, string guid, int entityType, params Tuple<string, object>[] columns)
+        {
+            using (var db = new MySqlConnection(TestDatabase()))
             using (var command = db.CreateCommand())
             {
                 db.Open();
@@ -90,6 +119,41 @@ namespace BIMReview.Tests
                 Assert.Equal(Seconds(new DateTime(2024, 5, 1)), double.Parse(model.UserProperty(1, UserAttributeLogic.StrumisDateCut), CultureInfo.InvariantCulture));
                 Assert.Null(model.UserProperty(2, UserAttributeLogic.StrumisSupplierName));
                 Assert.True(File.Exists(Path.Combine(macros, "modeling", "Show StruMIS Props.cs")));
+            }
+        }
+
+        [Fact]
+        public void StatusComesThroughTheWebService()
+        {
+            string address;
+            using (var model = new TestModel())
+            using (StartWebService(out address))
+            using (WriteSettings(model, new XElement("WebService", new XAttribute("Address", address), new XAttribute("UseProxy", "False"))))
+            {
+                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000010", 2, Tuple.Create("DateReleased", (object)new DateTime(2024, 5, 6)), Tuple.Create("OnHold", (object)true));
+                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Steel Co"));
+
+                Assert.True(new StruMISStatusPlugin().Run(new List<InputDefinition>()));
+
+                // The answer keeps the column types: dates as seconds, flags as 1.
+                Assert.Equal(Seconds(new DateTime(2024, 5, 6)), double.Parse(model.UserProperty(10, UserAttributeLogic.StrumisDateReleased), CultureInfo.InvariantCulture));
+                Assert.Equal("1", model.UserProperty(10, UserAttributeLogic.StrumisAssemblyOnHold));
+                Assert.Equal("Steel Co", model.UserProperty(1, UserAttributeLogic.StrumisSupplierName));
+            }
+        }
+
+        [Fact]
+        public void IntegratedSecurityLogsInAsTheOperatingSystemUser()
+        {
+            using (var model = new TestModel())
+            using (WriteSettings(model, new XElement("SQLDirect", new XAttribute("Server", Setting("STRUMIS_TEST_SOCKET")),
+                new XAttribute("Database", Setting("STRUMIS_TEST_DATABASE")), new XAttribute("SQLSecurity", "False"))))
+            {
+                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Steel Co"));
+
+                Assert.True(new StruMISStatusPlugin().Run(new List<InputDefinition>()));
+
+                Assert.Equal("Steel Co", model.UserProperty(1, UserAttributeLogic.StrumisSupplierName));
             }
         }
 

@@ -1,9 +1,13 @@
 // Replacement for the StruMIS data access library that cannot be had: reads mark status rows
-// from the MarkStatus table (schema in MarkStatus.sql) of a MySQL/MariaDB database.
+// from the MarkStatus table (schema in MarkStatus.sql) of a MySQL/MariaDB database, directly or
+// through the web-service stand-in (stubs/StruMISWebService).
 
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
+using System.IO;
+using System.Net;
 using System.Text;
 using System.Xml;
 using MySqlConnector;
@@ -12,7 +16,7 @@ namespace ACELibrary.ContractManagement.Detailed
 {
     /// <summary>
     /// Mark status access for one user and one connection. The connection is the SQL connection
-    /// string when Shared.UseWebServices is 0; the web service mode has no stand-in.
+    /// string when Shared.UseWebServices is 0, else the web service's address.
     /// </summary>
     public class ContractMark
     {
@@ -36,12 +40,12 @@ namespace ACELibrary.ContractManagement.Detailed
         {
             if (Shared.UseWebServices != 0)
             {
-                throw new NotSupportedException("The StruMIS web service has no stand-in");
+                return GetMarkStatusFromWebService(contract, entityType, guidXml);
             }
 
             List<string> guids = ParseGuids(guidXml);
 
-            using (MySqlConnection connection = new MySqlConnection(this.mConnection))
+            using (MySqlConnection connection = new MySqlConnection(SqlConnectionString(this.mConnection)))
             using (MySqlCommand command = connection.CreateCommand())
             {
                 StringBuilder sql = new StringBuilder("SELECT * FROM MarkStatus WHERE Contract = @contract AND EntityType = @entityType AND ");
@@ -80,6 +84,48 @@ namespace ACELibrary.ContractManagement.Detailed
                 dataSet.Tables.Add(table);
                 return dataSet;
             }
+        }
+
+        /// <summary>
+        /// Posts the GUID XML to the web service, with the contract and entity type in the query,
+        /// and reads the DataSet (XML with its schema) that it answers.
+        /// </summary>
+        private DataSet GetMarkStatusFromWebService(string contract, byte entityType, string guidXml)
+        {
+            using (WebClient client = new WebClient())
+            {
+                client.Encoding = Encoding.UTF8;
+                client.Proxy = null;
+                if (Shared.UseProxy)
+                {
+                    WebProxy proxy = new WebProxy(Shared.ProxyServer);
+                    proxy.Credentials = new NetworkCredential(Shared.ProxyUsername, Shared.ProxyPassword, Shared.ProxyDomain);
+                    client.Proxy = proxy;
+                }
+
+                string address = this.mConnection + "?contract=" + Uri.EscapeDataString(contract) + "&entityType=" + entityType;
+                string answer = client.UploadString(address, guidXml ?? string.Empty);
+
+                DataSet dataSet = new DataSet();
+                dataSet.ReadXml(new StringReader(answer), XmlReadMode.ReadSchema);
+                return dataSet;
+            }
+        }
+
+        /// <summary>
+        /// Integrated Security stands for the operating system's login: the keyword is dropped and
+        /// the current OS user logs in with no password (MariaDB's unix_socket login, with the
+        /// server's socket file as Data Source).
+        /// </summary>
+        private static string SqlConnectionString(string connection)
+        {
+            DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
+            builder.ConnectionString = connection;
+            if (builder.Remove("Integrated Security"))
+            {
+                builder["User ID"] = Environment.UserName;
+            }
+            return builder.ConnectionString;
         }
 
         /// <summary>
