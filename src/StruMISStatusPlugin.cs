@@ -171,7 +171,8 @@ namespace BIMReview
                         {
                             string path = Path.Combine(macroPath, @"modeling\Show StruMIS Props.cs");
                             // File.Delete does not throw if the file is absent, so the first run
-                            // also works; a missing modeling subfolder makes the write throw.
+                            // also works; a missing modeling subfolder is made first.
+                            Directory.CreateDirectory(Path.Combine(macroPath, "modeling"));
                             File.Delete(path);
 
                             using (StreamWriter sw = new StreamWriter(path, false))
@@ -311,8 +312,7 @@ namespace BIMReview
                     string username = sqlNode.Attribute("Username").Value;
                     string password = sqlNode.Attribute("Password").Value;
                     // Result example: "C1,Data Source=srv;Connect Timeout=60;user
-                    // id=u;password=p;Initial Catalog=db". A comma in the password would cut the
-                    // string when split.
+                    // id=u;password=p;Initial Catalog=db".
                     return contract + ",Data Source=" + server + ";Connect Timeout=60;user id=" + username + ";password=" + password + ";Initial Catalog=" + db;
                 }
                 else
@@ -337,9 +337,9 @@ namespace BIMReview
         {
             var guid = GetSelectedGuidXMLString(teklaModel, selectedAssemblyIdentifiers);
             byte entityType = 2;
-            // connection[0] is the contract and connection[1] the SQL string or web address;
-            // RemoveEmptyEntries means an empty contract shifts these and fails.
-            string[] connection = contractConnectionString.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            // connection[0] is the contract and connection[1] the SQL string or web address, which
+            // may itself hold commas; RemoveEmptyEntries means an empty contract shifts these and fails.
+            string[] connection = contractConnectionString.Split(new[] { ',' }, 2, StringSplitOptions.RemoveEmptyEntries);
 
             //Create a contract mark instance.
             ACELibrary.ContractManagement.Detailed.ContractMark mk = new ACELibrary.ContractManagement.Detailed.ContractMark("Admin", connection[1]);

@@ -925,7 +925,7 @@ namespace BIMReview
             { StrumisStatusCountryOfOrigin,                 StrumisCountryOfOrigin },
             { StrumisStatusSerialTrack,                     StrumisInventorySerialNumber },
             { StrumisStatusDocumentDrawingStatus,           StrumisPartDrawingStatus },
-            { StrumisStatusCEMark,                          StrumisCEMarkEx },
+            { StrumisStatusCEMark,                          StrumisCEMarked },
             { StrumisStatusInvoiced,                        StrumisPartInvoiced },
             { StrumisStatusCertificateNumber,               StrumisFabricatorCECertificate },
             { StrumisStatusDocumentNumber,                  StrumisPartVariationOrder },

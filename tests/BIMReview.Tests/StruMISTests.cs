@@ -100,12 +100,15 @@ namespace BIMReview.Tests
             using (var model = new TestModel())
             using (WriteSettings(model))
             {
+                // The second macro directory has no modeling folder yet.
                 var macros = Path.Combine(model.Folder, "macros");
+                var otherMacros = Path.Combine(model.Folder, "other macros");
                 Directory.CreateDirectory(Path.Combine(macros, "modeling"));
-                model.Edit(root => root.Element("Options").Add(new XElement("Option", new XAttribute("Name", "XS_MACRO_DIRECTORY"), new XAttribute("Value", macros))));
+                model.Edit(root => root.Element("Options").Add(new XElement("Option", new XAttribute("Name", "XS_MACRO_DIRECTORY"), new XAttribute("Value", macros + ";" + otherMacros))));
                 InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000010", 2, Tuple.Create("FabricatedBy", (object)"Shop 1"), Tuple.Create("DateReleased", (object)new DateTime(2024, 5, 6)),
                              Tuple.Create("OnHold", (object)true));
-                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Steel Co"), Tuple.Create("DateCut", (object)new DateTime(2024, 5, 1)));
+                InsertStatus(model.Name, "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Steel Co"), Tuple.Create("DateCut", (object)new DateTime(2024, 5, 1)),
+                             Tuple.Create("OnHold", (object)true));
                 InsertStatus("other contract", "a1b2c3d4-0000-4000-8000-000000000001", 3, Tuple.Create("Supplier", (object)"Wrong Co"));
 
                 var plugin = new StruMISStatusPlugin();
@@ -117,8 +120,10 @@ namespace BIMReview.Tests
                 Assert.Equal(Seconds(new DateTime(2024, 5, 6)), double.Parse(model.UserProperty(10, UserAttributeLogic.StrumisDateReleased), CultureInfo.InvariantCulture));
                 Assert.Equal("Steel Co", model.UserProperty(1, UserAttributeLogic.StrumisSupplierName));
                 Assert.Equal(Seconds(new DateTime(2024, 5, 1)), double.Parse(model.UserProperty(1, UserAttributeLogic.StrumisDateCut), CultureInfo.InvariantCulture));
+                Assert.Equal("1", model.UserProperty(1, UserAttributeLogic.StrumisPartOnHold));
                 Assert.Null(model.UserProperty(2, UserAttributeLogic.StrumisSupplierName));
                 Assert.True(File.Exists(Path.Combine(macros, "modeling", "Show StruMIS Props.cs")));
+                Assert.True(File.Exists(Path.Combine(otherMacros, "modeling", "Show StruMIS Props.cs")));
             }
         }
 
