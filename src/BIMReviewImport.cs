@@ -74,11 +74,16 @@ namespace BIMReview
         internal void ImportStruWalkerData(String importFilePath)
         {
             var struWalkerDocument = new StruWalkerDocument();
-            // If deserialization throws, the handler stays attached, because there is no finally
-            // block.
+            // The handler is detached also when deserialization throws.
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
-            struWalkerDocument = StruWalkerDocument.DeserializeFromFile(importFilePath, null);
-            AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+            try
+            {
+                struWalkerDocument = StruWalkerDocument.DeserializeFromFile(importFilePath, null);
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
+            }
 
             if (struWalkerDocument != null)
             {

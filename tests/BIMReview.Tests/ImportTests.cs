@@ -82,6 +82,22 @@ namespace BIMReview.Tests
         }
 
         [Fact]
+        public void FileThatCannotBeReadLeavesNoAssemblyLookupBehind()
+        {
+            using (var model = new TestModel())
+            using (var dialogs = new Dialogs())
+            {
+                var path = Path.Combine(model.Folder, "Broken.bswx");
+                File.WriteAllText(path, "not a review file");
+                new BIMReviewImportPlugin(new ImportStructuresData { input_file_path = path }).Run(null);
+
+                Assert.Single(dialogs.Messages);
+                // The plug-in's look-up would answer this with its own assembly.
+                Assert.Throws<FileNotFoundException>(() => System.Reflection.Assembly.Load("NoSuchAssembly"));
+            }
+        }
+
+        [Fact]
         public void FileFromAnotherSourceChangesNothing()
         {
             using (var model = new TestModel())
