@@ -152,8 +152,8 @@ namespace BIMReview
             catch (Exception exc)
             {
                 MessageBox.Show(exc.ToString());
+                return false;
             }
-            // The result is true even after an exception, which has only been shown to the user.
             return true;
         }
     }

@@ -1097,9 +1097,9 @@ namespace BIMReview
                 Vector3 axisEx = end - start;
                 BrepSolid bar = new BrepSolid();
                 Vector3 axis = axisEx.GetNormalizedCopy();
-                // The profile face is perpendicular to the bar axis. The second argument is axis %
-                // Zero, which is a dot product with the zero vector and so always 0.
-                SolidModel.Face profile = new SolidModel.Face(new SolidModel.Plane(axis, axis % Vector3.Zero));
+                // The profile face is perpendicular to the bar axis through the start point. The
+                // second argument is axis % start, the dot product that places the plane there.
+                SolidModel.Face profile = new SolidModel.Face(new SolidModel.Plane(axis, axis % start));
                 AC.Shared.Geometry.SolidModel.Loop loop = profile.AddLoop();
                 Vector3 localX = Vector3.XAxis * axis;
                 // When the bar runs close to the X axis, X × axis is short. A squared length below
@@ -2470,9 +2470,8 @@ namespace BIMReview
             if (File.Exists(fileName))
             {
                 string line = null;
-                // The reader is not wrapped in a using block, so the file handle stays open until
-                // it is collected.
-                var readFile = new StreamReader(fileName);
+                // The using block closes the file after the loop, also when a line fails to parse.
+                using (var readFile = new StreamReader(fileName))
                 while ((line = readFile.ReadLine()) != null)
                 {
                     if (line == "BEGIN:VEVENT")

@@ -220,6 +220,18 @@ namespace BIMReview.Tests
         }
 
         [Fact]
+        public void PluginRunFailsWhenTheFileCannotBeWritten()
+        {
+            using (var model = new TestModel())
+            using (var dialogs = new Dialogs())
+            {
+                var data = new ExportStructuresData { output_file_path = Path.Combine(model.Folder, "missing", "Model.bswx"), drawing_file_folder = "", cam_file_folder = "", plate_prefixes = "", new_prefix = "" };
+                Assert.False(new BIMReviewExportPlugin(data).Run(null));
+                Assert.Contains("DirectoryNotFoundException", dialogs.Messages.Single());
+            }
+        }
+
+        [Fact]
         public void WithoutAModelNothingIsWritten()
         {
             Environment.SetEnvironmentVariable("TEKLA_MODEL", null);
