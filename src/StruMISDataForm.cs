@@ -95,7 +95,7 @@ namespace BIMReview
         }
 
         /// <summary>
-        /// Date keys hold seconds since UnixEpochTIme (double or int) and show as a short date;
+        /// Date keys hold seconds since UnixEpochTime (double or int) and show as a short date;
         /// the others show the string, else the int, else the double. Missing values are empty.
         /// </summary>
         private string ReadValue(string key)
@@ -107,11 +107,11 @@ namespace BIMReview
             {
                 if (this.mModelObject.GetUserProperty(key, ref doubleValue))
                 {
-                    return UserAttributeLogic.UnixEpochTIme.AddSeconds(doubleValue).ToShortDateString();
+                    return UserAttributeLogic.UnixEpochTime.AddSeconds(doubleValue).ToShortDateString();
                 }
                 if (this.mModelObject.GetUserProperty(key, ref intValue))
                 {
-                    return UserAttributeLogic.UnixEpochTIme.AddSeconds(intValue).ToShortDateString();
+                    return UserAttributeLogic.UnixEpochTime.AddSeconds(intValue).ToShortDateString();
                 }
                 return string.Empty;
             }

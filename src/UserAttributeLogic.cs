@@ -22,7 +22,7 @@ namespace BIMReview
         /// becomes 86400. DateTime subtraction ignores Kind, so local and UTC values are both
         /// measured against this same wall-clock instant.
         /// </summary>
-        public static readonly DateTime UnixEpochTIme = new DateTime( 1970, 1, 1 );
+        public static readonly DateTime UnixEpochTime = new DateTime( 1970, 1, 1 );
 
         // Date Attributes
         public static readonly string StrumisDateReleased             = "SM_DATE_RELEASED";
@@ -384,14 +384,14 @@ namespace BIMReview
         {
             Dictionary<string, Tuple<string, string>> returnValue = new Dictionary<string, Tuple<string, string>>();
 
-            string bimreivewExportAttributesDefinitionFilename = Path.Combine( teklaModelFolder, "BIMReviewExportAttributes.xml" );
+            string bimreviewExportAttributesDefinitionFilename = Path.Combine( teklaModelFolder, "BIMReviewExportAttributes.xml" );
 
-            if ( File.Exists( bimreivewExportAttributesDefinitionFilename ) )
+            if ( File.Exists( bimreviewExportAttributesDefinitionFilename ) )
             {
                 XElement xmlDoc;
                 // A document that contains a DTD throws XmlException. With no resolver set, no
                 // external resource is fetched while parsing.
-                using ( XmlReader xmlReader = XmlReader.Create( bimreivewExportAttributesDefinitionFilename, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null } ) )
+                using ( XmlReader xmlReader = XmlReader.Create( bimreviewExportAttributesDefinitionFilename, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null } ) )
                 {
                     xmlDoc = XElement.Load( xmlReader );
                 }
@@ -418,13 +418,13 @@ namespace BIMReview
         {
             Dictionary<string, Tuple<string, string>> returnValue = new Dictionary<string, Tuple<string, string>>();
 
-            string bimreivewExportPropertyDefinitionFilename = Path.Combine( teklaModelFolder, "BIMReviewExportReportProperties.xml" );
+            string bimreviewExportPropertyDefinitionFilename = Path.Combine( teklaModelFolder, "BIMReviewExportReportProperties.xml" );
 
-            if ( File.Exists( bimreivewExportPropertyDefinitionFilename ) )
+            if ( File.Exists( bimreviewExportPropertyDefinitionFilename ) )
             {
                 XElement xmlDoc;
                 // Same reader settings as the attributes file, so a DTD is likewise rejected.
-                using ( XmlReader xmlReader = XmlReader.Create( bimreivewExportPropertyDefinitionFilename, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null } ) )
+                using ( XmlReader xmlReader = XmlReader.Create( bimreviewExportPropertyDefinitionFilename, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null } ) )
                 {
                     xmlDoc = XElement.Load( xmlReader );
                 }
@@ -683,10 +683,10 @@ namespace BIMReview
                         }
                         else if ( struwalkerAttribute.DataType == typeof( DateTime ) )
                         {
-                            // Dates become whole seconds since UnixEpochTIme. For example,
+                            // Dates become whole seconds since UnixEpochTime. For example,
                             // 2000-01-01 00:00 is 946684800. The cast to int drops any fractional
                             // second.
-                            TimeSpan timeSpan = ((DateTime)value).Subtract(UnixEpochTIme);
+                            TimeSpan timeSpan = ((DateTime)value).Subtract(UnixEpochTime);
 
                             teklaPart.SetUserProperty( userAttribute.Key, (int)timeSpan.TotalSeconds);
                         }
@@ -737,7 +737,7 @@ namespace BIMReview
                         }
                         else if ( struwalkerAttribute.DataType == typeof( DateTime ) )
                         {
-                            TimeSpan timeSpan = ((DateTime)value).Subtract(UnixEpochTIme);
+                            TimeSpan timeSpan = ((DateTime)value).Subtract(UnixEpochTime);
 
                             teklaAssembly.SetUserProperty( userAttribute.Key, (int)timeSpan.TotalSeconds);
                         }
@@ -805,7 +805,7 @@ namespace BIMReview
 
         /// <summary>
         /// Converts a value read from the model to a review definition's data type. Dates are read as
-        /// whole seconds since UnixEpochTIme, and numbers as flags are true when not zero. Lengths, areas,
+        /// whole seconds since UnixEpochTime, and numbers as flags are true when not zero. Lengths, areas,
         /// volumes and masses are read in millimetres and kilograms.
         /// </summary>
         internal static object ConvertAttributeValue( Type dataType, object value )
@@ -813,7 +813,7 @@ namespace BIMReview
             IFormatProvider invariant = System.Globalization.CultureInfo.InvariantCulture;
 
             if ( dataType == typeof( DateTime ) )
-                return UnixEpochTIme.AddSeconds( Convert.ToDouble( value, invariant ) );
+                return UnixEpochTime.AddSeconds( Convert.ToDouble( value, invariant ) );
             if ( dataType == typeof( Boolean ) )
                 return Convert.ToDouble( value, invariant ) != 0.0;
             if ( dataType == typeof( AC.Shared.Utility.Length ) )
@@ -856,9 +856,9 @@ namespace BIMReview
                     }
                     else if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.DateTime ) )
                     {
-                        // A DateTime column is written as seconds since UnixEpochTIme, as a double
+                        // A DateTime column is written as seconds since UnixEpochTime, as a double
                         // with fractions kept. For example, 1970-01-01 00:00:30.5 gives 30.5.
-                        teklaPart.SetUserProperty( statusAttribute.Value, ((DateTime)statusRow[statusAttribute.Key]).Subtract(UnixEpochTIme).TotalSeconds);
+                        teklaPart.SetUserProperty( statusAttribute.Value, ((DateTime)statusRow[statusAttribute.Key]).Subtract(UnixEpochTime).TotalSeconds);
                     }
                     else
                     {
@@ -892,9 +892,9 @@ namespace BIMReview
                     }
                     else if ( statusRow.Table.Columns[statusAttribute.Key].DataType == typeof( System.DateTime ) )
                     {
-                        // Seconds since UnixEpochTIme as a double, the same conversion as the part
+                        // Seconds since UnixEpochTime as a double, the same conversion as the part
                         // overload.
-                        teklaAssembly.SetUserProperty( statusAttribute.Value, ((DateTime)statusRow[statusAttribute.Key]).Subtract(UnixEpochTIme).TotalSeconds);
+                        teklaAssembly.SetUserProperty( statusAttribute.Value, ((DateTime)statusRow[statusAttribute.Key]).Subtract(UnixEpochTime).TotalSeconds);
                     }
                     else
                     {
