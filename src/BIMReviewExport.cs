@@ -375,7 +375,7 @@ namespace BIMReview
                 // Create and add the cam files
                 if ((int)options["export_cam_files"] > 0)
                 {
-                    CreateandAttachCamFiles(teklaModel, struwalkerDocument.Models.First(), (int)options["selected_parts_only"] > 0, options["cam_file_folder"].ToString());
+                    CreateAndAttachCamFiles(teklaModel, struwalkerDocument.Models.First(), (int)options["selected_parts_only"] > 0, options["cam_file_folder"].ToString());
                 }
                 progressForm.UpdateProgress(5);
 
@@ -916,31 +916,31 @@ namespace BIMReview
 
         private List<double> ProcessGridCoordinates(string[] coordinates)
         {
-            List<double> yCoordinates = new List<double>();
+            List<double> gridCoordinates = new List<double>();
             foreach (string coordinate in coordinates)
             {
                 if (coordinate.Contains('*'))
                 {
                     // A token "n*v" expands to n steps of v. For example, "0 2*6000 3000" gives 0,
                     // 6000, 12000, 15000.
-                    string[] p3 = coordinate.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] repeatParts = coordinate.Split(new char[] { '*' }, StringSplitOptions.RemoveEmptyEntries);
                     // The multiplier is parsed with the current culture, while the spacing uses
                     // the invariant culture.
-                    int multiplier = int.Parse(p3[0]);
-                    double value = double.Parse(p3[1], System.Globalization.CultureInfo.InvariantCulture);
+                    int multiplier = int.Parse(repeatParts[0]);
+                    double value = double.Parse(repeatParts[1], System.Globalization.CultureInfo.InvariantCulture);
                     for (int j = 1; j <= multiplier; j++)
                     {
                         // Values are cumulative spacings added to the previous coordinate.
                         // LastOrDefault() gives 0 for the first token.
-                        yCoordinates.Add(yCoordinates.LastOrDefault() + value);
+                        gridCoordinates.Add(gridCoordinates.LastOrDefault() + value);
                     }
                 }
                 else
                 {
-                    yCoordinates.Add(yCoordinates.LastOrDefault() + double.Parse(coordinate, System.Globalization.CultureInfo.InvariantCulture));
+                    gridCoordinates.Add(gridCoordinates.LastOrDefault() + double.Parse(coordinate, System.Globalization.CultureInfo.InvariantCulture));
                 }
             }
-            return yCoordinates;
+            return gridCoordinates;
         }
 
         private Vector3 ConvertDirection(Vector vector)
@@ -1350,11 +1350,11 @@ namespace BIMReview
             // The test segment spans the bolt's cut length, centred on the bolt group's origin.
             double lineSegmentPoint = bolt.CutLength / 2.0;
 
-            double partPlate = 0.0;
-            teklaModelPart.GetReportProperty("HEIGHT", ref partPlate);
+            double halfHeight = 0.0;
+            teklaModelPart.GetReportProperty("HEIGHT", ref halfHeight);
             // Half the part height is taken as the distance from the centre to the outer flange
             // face.
-            partPlate = partPlate / 2.0;
+            halfHeight = halfHeight / 2.0;
 
             double partPlateThickness = 0.0;
             teklaModelPart.GetReportProperty("PROFILE.FLANGE_THICKNESS", ref partPlateThickness);
@@ -1375,7 +1375,7 @@ namespace BIMReview
 
             // Points at the mid-thickness line of each flange on either side of the part axis.
             // Both must lie on the bolt segment for the bolt to pass through both flanges.
-            double plateDistanceFromLineSegment = partPlate - partPlateThickness;
+            double plateDistanceFromLineSegment = halfHeight - partPlateThickness;
             Point topPoint = new Point(p2l) + plateDistanceFromLineSegment * vector;
             Point bottomPoint = new Point(p2l) - plateDistanceFromLineSegment * vector;
 
@@ -1441,13 +1441,13 @@ namespace BIMReview
             // r² is rounded to a whole number before it is multiplied by π, so area and volume use
             // that rounded value. For example, d = 17.5 gives r² = 76.5625, which is used as 77.
             // The slotted branch rounds the same way, so both paths agree.
-            double parsedBoltGroupDiameter = Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
-            area = 3.141592653589793 * parsedBoltGroupDiameter;
+            double roundedRadiusSquared = Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
+            area = Math.PI * roundedRadiusSquared;
             volume = area * holeHeight;
             // The area becomes twice the hole's cross-section minus the area of its bore wall
             // (π·d·h). This must run after the volume line, because the volume needs the single
             // cross-section. For example, d = 22 and h = 10 give 2·380.13 − 691.15 ≈ 69.1.
-            area = area * 2.0 - 3.141592653589793 * boltGroupDiameter * holeHeight;
+            area = area * 2.0 - Math.PI * boltGroupDiameter * holeHeight;
 
             // Slotted parts are recomputed from scratch, overwriting the round-hole results.
             if (slottedPartIdentifiers.ContainsKey(teklaPart.Identifier))
@@ -1630,8 +1630,8 @@ namespace BIMReview
                     // bolt position and spanning the full cut length. For example, a cut length of
                     // 60 reaches 30 to each side.
                     TeklaGeometry.Vector lengthVector = 0.5 * bolts.CutLength * TeklaGeometry.Vector.Cross(coordinateSystem.AxisY, coordinateSystem.AxisX).GetNormal();
-                    Point startPoint1 = point + lengthVector;
-                    TeklaGeometry.LineSegment lineCutBolt = new TeklaGeometry.LineSegment(point - lengthVector, startPoint1);
+                    Point endPoint = point + lengthVector;
+                    TeklaGeometry.LineSegment lineCutBolt = new TeklaGeometry.LineSegment(point - lengthVector, endPoint);
 
                     Dictionary<Identifier, ModelPart> dictionaryIdentifierToParts = new Dictionary<Identifier, ModelPart>();
                     // Parts are keyed by Identifier, so a part named both as "to" and "be bolted",
@@ -1653,15 +1653,15 @@ namespace BIMReview
                     SortedDictionary<double, ModelPart> sortedPartsAccordingDist = new SortedDictionary<double, ModelPart>();
                     foreach (ModelPart modelPart in dictionaryIdentifierToParts.Values)
                     {
-                        ArrayList arrayList = modelPart.GetSolid().Intersect(lineCutBolt);
+                        ArrayList intersectionPoints = modelPart.GetSolid().Intersect(lineCutBolt);
                         // Intersection points come in entry/exit pairs, so only the even indexes
                         // are used as entry points. (n+1)/2 also counts a dangling odd last point;
                         // for example, 3 points give 2 entries.
-                        int numberOfIntersections = (arrayList.Count + 1) / 2;
+                        int numberOfIntersections = (intersectionPoints.Count + 1) / 2;
                         for (int i = 0; i < numberOfIntersections; i++)
                         {
-                            double dist = TeklaGeometry.Distance.PointToPoint((Point)arrayList[2 * i], point);
-                            TeklaGeometry.Vector vertVector = new TeklaGeometry.Vector((Point)arrayList[2 * i] - point);
+                            double dist = TeklaGeometry.Distance.PointToPoint((Point)intersectionPoints[2 * i], point);
+                            TeklaGeometry.Vector vertVector = new TeklaGeometry.Vector((Point)intersectionPoints[2 * i] - point);
                             // This is an exact comparison with −1. Only an entry point lying
                             // precisely opposite the length vector gets a negative distance, and
                             // every other point keeps a positive one.
@@ -1735,7 +1735,7 @@ namespace BIMReview
         {
             // The round cross-section is computed up front so that both single-axis branches can
             // add their slot rectangle to it.
-            area = 3.141592653589793 * Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
+            area = Math.PI * Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
             double dimensionX = 0;
             double dimensionY = 0;
             // The returned flag is not checked. When the part is not slotted, the dimensions come
@@ -1744,22 +1744,22 @@ namespace BIMReview
             switch (SlottedDirectionType(dimensionX, dimensionY))
             {
                 case SlotDirection.SlotOnBothAxes:
-                    double num = Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
-                    double num2 = dimensionX + boltGroupDiameter;
-                    double num3 = dimensionY + boltGroupDiameter;
+                    double roundedRadiusSquared = Math.Round(Math.Pow(boltGroupDiameter / 2, 2.0));
+                    double outerWidth = dimensionX + boltGroupDiameter;
+                    double outerHeight = dimensionY + boltGroupDiameter;
                     // The constant 0.858407346410207 is 4 − π, so this is the area of the slot's
                     // outer rectangle minus the four rounded corners. The rectangle's sides are
                     // the slot lengths plus the hole diameter. The corners remove a square of side
                     // d less a circle of diameter d, which is (4 − π)·r². For example, with d =
                     // 22, r² = 121 and slots of 10 by 10, the area is 32·32 − 0.8584·121 ≈ 1024 −
                     // 103.9 = 920.1.
-                    area = num2 * num3 - 0.858407346410207 * num;
+                    area = outerWidth * outerHeight - 0.858407346410207 * roundedRadiusSquared;
                     volume = area * holeHeight;
-                    double num4 = Math.Sqrt(dimensionX * dimensionX + dimensionY * dimensionY);
+                    double slotDiagonal = Math.Sqrt(dimensionX * dimensionX + dimensionY * dimensionY);
                     // The bore wall here is the circle's circumference plus twice the slot
                     // diagonal. For example, slots of 3 by 4 add 2·5 = 10 to π·d before it is
                     // multiplied by the height.
-                    area = area * 2.0 - (3.141592653589793 * boltGroupDiameter + num4 * 2.0) * holeHeight;
+                    area = area * 2.0 - (Math.PI * boltGroupDiameter + slotDiagonal * 2.0) * holeHeight;
                     return;
 
                 default:
@@ -1768,14 +1768,14 @@ namespace BIMReview
                     // 220 mm² to 380.13.
                     area += dimensionX * boltGroupDiameter;
                     volume = area * holeHeight;
-                    area = area * 2.0 - ((3.141592653589793 * boltGroupDiameter) + (dimensionX * 2.0)) * holeHeight;
+                    area = area * 2.0 - ((Math.PI * boltGroupDiameter) + (dimensionX * 2.0)) * holeHeight;
                     return;
 
                 case SlotDirection.SlotOnYAxis:
                     // This is the Y-only counterpart, so only dimensionY lengthens the hole.
                     area += dimensionY * boltGroupDiameter;
                     volume = area * holeHeight;
-                    area = area * 2.0 - ((3.141592653589793 * boltGroupDiameter) + (dimensionY * 2.0)) * holeHeight;
+                    area = area * 2.0 - ((Math.PI * boltGroupDiameter) + (dimensionY * 2.0)) * holeHeight;
                     return;
             }
         }
@@ -1886,41 +1886,41 @@ namespace BIMReview
         
         private string GetDrawingPlotFileName(string plotFileNameTemplate, Hashtable templatePartValues)
         {
-            var userNumberArrayStrings = plotFileNameTemplate.Split(new char[] { '%' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            var templateTokens = plotFileNameTemplate.Split(new char[] { '%' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-            foreach (var arrayString in userNumberArrayStrings)
+            foreach (var token in templateTokens)
             {
-                var reversedArrayString = arrayString;
+                var baseToken = token;
                 // The suffix forms ".-" and "." and the "?" marker select a variant of a token.
                 // They are stripped to find the base key in TemplateNameReportKeyMap.
-                if(reversedArrayString.EndsWith(".-"))
+                if(baseToken.EndsWith(".-"))
                 {
-                    reversedArrayString = reversedArrayString.Replace(".-", string.Empty);
+                    baseToken = baseToken.Replace(".-", string.Empty);
                 }
                 
-                else if(reversedArrayString.EndsWith("."))
+                else if(baseToken.EndsWith("."))
                 {
-                    reversedArrayString = reversedArrayString.Replace(".", string.Empty);
+                    baseToken = baseToken.Replace(".", string.Empty);
                 }
-                else if(reversedArrayString.Contains("?"))
+                else if(baseToken.Contains("?"))
                 {
-                    reversedArrayString = reversedArrayString.Substring(0, reversedArrayString.IndexOf('?'));
+                    baseToken = baseToken.Substring(0, baseToken.IndexOf('?'));
                 }
                 
                 // The NameValueCollection indexer gives null for unknown tokens, which skips the
                 // substitution branch.
-                var reversedTemplateName = TemplateNameReportKeyMap[reversedArrayString];
-                if (!string.IsNullOrWhiteSpace(reversedTemplateName) && templatePartValues.ContainsKey(reversedTemplateName))
+                var reportKey = TemplateNameReportKeyMap[baseToken];
+                if (!string.IsNullOrWhiteSpace(reportKey) && templatePartValues.ContainsKey(reportKey))
                 {
-                    switch (reversedTemplateName)
+                    switch (reportKey)
                     {
                         case "DRAWING.NAME_BASE":
                             var drawingName = string.Empty;
-                            var actualName = templatePartValues[reversedTemplateName].ToString();
+                            var actualName = templatePartValues[reportKey].ToString();
                             // The leftover text after removing the name token is the delimiter
                             // rule. ".-" turns dots into dashes, "." deletes dots, and anything
                             // else turns dots into underscores.
-                            var delimiter = arrayString.Replace("DRAWING_NAME", string.Empty).Replace("NAME", string.Empty);
+                            var delimiter = token.Replace("DRAWING_NAME", string.Empty).Replace("NAME", string.Empty);
                             if (!string.IsNullOrWhiteSpace(actualName))
                             {
                                 if (delimiter == ".-")
@@ -1940,39 +1940,39 @@ namespace BIMReview
                                     drawingName = actualName.Substring(1, actualName.Length - 2).Replace('.', '_');
                                 }
                             }
-                            plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', drawingName);
+                            plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', drawingName);
                             break;
                         case "DRAWING.REVISION.NUMBER":
 
                             // A "?" token prints the text after the "?" only when the revision
                             // number is non-zero. Revision 0 prints nothing.
-                            if (arrayString.Contains("?"))
+                            if (token.Contains("?"))
                             {
-                                var questionmarkIndex = arrayString.IndexOf('?');
-                                var numberToReplace = arrayString.Substring(questionmarkIndex + 1);
-                                var drawingNumber = templatePartValues[reversedTemplateName];
+                                var questionmarkIndex = token.IndexOf('?');
+                                var numberToReplace = token.Substring(questionmarkIndex + 1);
+                                var drawingNumber = templatePartValues[reportKey];
                                 // The stored revision value must be a boxed int, or this cast
                                 // throws.
                                 if ((int)drawingNumber == 0)
                                 {
-                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', string.Empty);
+                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', string.Empty);
                                 }
                                 else
                                 {
-                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', numberToReplace);
+                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', numberToReplace);
                                 }
                             }
                             else
                             {
-                                var drawingNumber = templatePartValues[reversedTemplateName];
+                                var drawingNumber = templatePartValues[reportKey];
                                 if ((int)drawingNumber > 0)
                                 {
                                     var stringToReplace = drawingNumber.ToString();
-                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', stringToReplace);
+                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', stringToReplace);
                                 }
                                 else
                                 {
-                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', string.Empty);
+                                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', string.Empty);
                                 }
                             }
 
@@ -1990,17 +1990,17 @@ namespace BIMReview
                         case "DRAWING.USERDEFINED.DRAWING_USERFIELD_8":
                         case "DRAWING.USERDEFINED.DRAWING_USERFIELD_9":
 
-                            var valueToReplace = templatePartValues[reversedTemplateName].ToString();
-                            plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', valueToReplace);
+                            var valueToReplace = templatePartValues[reportKey].ToString();
+                            plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', valueToReplace);
                             break;
 
                         default: break;
                     }
                 }
                 
-                else if(!string.IsNullOrWhiteSpace(arrayString) &&TemplateNameReportKeyMap.Get(arrayString) != null)
+                else if(!string.IsNullOrWhiteSpace(token) &&TemplateNameReportKeyMap.Get(token) != null)
                 {
-                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + arrayString + '%', string.Empty);
+                    plotFileNameTemplate = plotFileNameTemplate.Replace('%' + token + '%', string.Empty);
                 }
             }
             // Any remaining % signs are stripped, including those of unknown tokens, although
@@ -2009,7 +2009,7 @@ namespace BIMReview
             return plotFileNameTemplate;
         }
         
-        private readonly ArrayList DrawingTemapleNames = new ArrayList
+        private readonly ArrayList DrawingTemplateNames = new ArrayList
         {
            "DRAWING.NAME_BASE",
            "DRAWING.REVISION.NUMBER",
@@ -2071,8 +2071,8 @@ namespace BIMReview
                     {
                         // The setter actions are created once per file and reused for every
                         // matching position.
-                        Action<Entity> postX = null;
-                        Action<AC.Applications.StruWalker.Controls.Assembly> postZ = null;
+                        Action<Entity> setEntityDrawing = null;
+                        Action<AC.Applications.StruWalker.Controls.Assembly> setAssemblyDrawing = null;
                         var fileName = Path.GetFileNameWithoutExtension(filePath);
                         // Spaces are removed and the name is split on '-' and '_'. Any piece equal
                         // to a part or assembly position links the file, so one drawing can attach
@@ -2090,23 +2090,21 @@ namespace BIMReview
                                     // repeated.
                                     struwalkerModel.DrawingsContainer.GetOrAddDXFFile(filePath);
                                     var entities = PositionEntityMap[partCode];
-                                    if (postX == null)
+                                    if (setEntityDrawing == null)
                                     {
-                                        Action<Entity> x = (Entity entity) => { entity.Body.SetAttribute<string>(DrawingAttributeKey, Path.GetFileName(filePath)); };
-                                        postX = x;
+                                        setEntityDrawing = (Entity entity) => { entity.Body.SetAttribute<string>(DrawingAttributeKey, Path.GetFileName(filePath)); };
                                     }
-                                    entities.ForEach(postX);
+                                    entities.ForEach(setEntityDrawing);
                                 }
                                 else if (PositionAssemblyMap.ContainsKey(partCode))
                                 {
                                     struwalkerModel.DrawingsContainer.GetOrAddDXFFile(filePath);
                                     var assemblies = PositionAssemblyMap[partCode];
-                                    if (postZ == null)
+                                    if (setAssemblyDrawing == null)
                                     {
-                                        Action<AC.Applications.StruWalker.Controls.Assembly> z = (AC.Applications.StruWalker.Controls.Assembly assembly) => { assembly.SetAttribute<string>(DrawingAttributeKey, Path.GetFileName(filePath)); };
-                                        postZ = z;
+                                        setAssemblyDrawing = (AC.Applications.StruWalker.Controls.Assembly assembly) => { assembly.SetAttribute<string>(DrawingAttributeKey, Path.GetFileName(filePath)); };
                                     }
-                                    assemblies.ForEach(postZ);
+                                    assemblies.ForEach(setAssemblyDrawing);
                                 }
                             }
                         }
@@ -2115,16 +2113,16 @@ namespace BIMReview
             }
         }
 
-        private void CreateandAttachCamFiles(Model teklaModel, StruWalkerModel struwalkerModel, bool selectedObjectsOnly, string camfolderPath)
+        private void CreateAndAttachCamFiles(Model teklaModel, StruWalkerModel struwalkerModel, bool selectedObjectsOnly, string camfolderPath)
         {
             string newCamFileLocation = string.Empty;
-            DirectoryInfo createTempCamFileDirectory = null;
+            DirectoryInfo camFileDirectory = null;
             // An empty folder means the NC files are generated into a temporary DSTV folder, which
             // is deleted once the files are attached.
             if (camfolderPath != null && camfolderPath == string.Empty)
             {
                 newCamFileLocation = Path.Combine(Path.GetTempPath(), "DSTV\\");
-                createTempCamFileDirectory = Directory.CreateDirectory(newCamFileLocation);
+                camFileDirectory = Directory.CreateDirectory(newCamFileLocation);
 
                 if (selectedObjectsOnly)
                 {
@@ -2143,27 +2141,27 @@ namespace BIMReview
             else if(camfolderPath != null)
             {
                 newCamFileLocation = camfolderPath;
-                createTempCamFileDirectory = Directory.CreateDirectory(newCamFileLocation);
+                camFileDirectory = Directory.CreateDirectory(newCamFileLocation);
             }
 
-            foreach (FileInfo currentFile in createTempCamFileDirectory.GetFiles("*.nc*",SearchOption.AllDirectories))
+            foreach (FileInfo currentFile in camFileDirectory.GetFiles("*.nc*",SearchOption.AllDirectories))
             {
                 // The NC file name without its extension must equal a position key to be attached.
                 var filePartID = Path.GetFileNameWithoutExtension(currentFile.FullName);
                 if (PositionEntityMap.ContainsKey(filePartID))
                 {
-                    var filesOnly = Path.GetFileName(currentFile.FullName);
+                    var camFileName = Path.GetFileName(currentFile.FullName);
                     foreach (var entity in PositionEntityMap[filePartID])
                     {
-                        entity.Body.SetAttribute(CamFileAttributeKey, filesOnly);
+                        entity.Body.SetAttribute(CamFileAttributeKey, camFileName);
                         // The container entry is added once per matching entity, so a position
                         // used by several entities adds the same file several times.
-                        struwalkerModel.CamFileContainer.AddCamFile(Path.GetDirectoryName(currentFile.FullName), filesOnly);
+                        struwalkerModel.CamFileContainer.AddCamFile(Path.GetDirectoryName(currentFile.FullName), camFileName);
                     }
                 }
             }
             if (camfolderPath != null && camfolderPath == string.Empty)
-                createTempCamFileDirectory.Delete(true);
+                camFileDirectory.Delete(true);
         }
 
         private string GetTlmpGuidXmlFileName(Model teklaModel)
@@ -2237,20 +2235,20 @@ namespace BIMReview
 
                 if (teklaScenario != null)
                 {
-                    AttributeDefinition actualStartsAttribute;
+                    AttributeDefinition plannedAttribute;
                     // Each scenario gets its own user attribute, named after the scenario with the
                     // planned caption appended.
-                    actualStartsAttribute = struwalkerModel.AddUserAttributeDefinition(teklaScenario.Name + " - " + BIMReviewStrings.PlannedCaption, typeof(string));
+                    plannedAttribute = struwalkerModel.AddUserAttributeDefinition(teklaScenario.Name + " - " + BIMReviewStrings.PlannedCaption, typeof(string));
                     // The "EUA" prefix must match the key used in ProcessTaskChildren, or the task
                     // names set on entities will not land on this attribute.
-                    actualStartsAttribute.Key = "EUA" + actualStartsAttribute.Name;
+                    plannedAttribute.Key = "EUA" + plannedAttribute.Name;
 
                     
                     Guid projectID = Guid.NewGuid();
                     // The project starts at the earliest planned start of any task in the
                     // scenario. The task list is never empty, because the map is only filled by
                     // adding a task.
-                    DateTime projectStart = teklaScenarioTasks.Value.Select(task => task.PlannedStartDate).Select(startDate => startDate).Min();
+                    DateTime projectStart = teklaScenarioTasks.Value.Select(task => task.PlannedStartDate).Min();
 
                     
                     foreach (Task rootTask in teklaScenarioTasks.Value)
@@ -2280,7 +2278,7 @@ namespace BIMReview
                             // The argument order must match the column order built in
                             // InitialiseGanttDataSet. A null parent marks a root task.
                             ganttDataSet.Tables["Tasks"].Rows.Add(rootTaskID,
-                            actualStartsAttribute.Name,
+                            plannedAttribute.Name,
                             rootTask.Name,
                             rootTask.Description,
                             rootTask.PlannedStartDate,
@@ -2297,15 +2295,15 @@ namespace BIMReview
 
                             ProcessTaskChildren(rootTask.GetChildren(), rootTask.Name, ref ganttDataSet, ref entityIDMap,
                                                     rootTaskID,
-                                                    actualStartsAttribute.Name,
+                                                    plannedAttribute.Name,
                                                     true, teklaModel);
                         }
                     }
 
-                    ganttDataSet.Tables["Projects"].Rows.Add(projectID, actualStartsAttribute.Name, actualStartsAttribute.Name, projectStart);
+                    ganttDataSet.Tables["Projects"].Rows.Add(projectID, plannedAttribute.Name, plannedAttribute.Name, projectStart);
 
-                    var ganttChartDocument = new GanttChartDocument(actualStartsAttribute, struwalkerModel, ganttDataSet, entityIDMap, nonWorkingDays);
-                    struwalkerModel.GanttCharts.Add(actualStartsAttribute, ganttChartDocument);
+                    var ganttChartDocument = new GanttChartDocument(plannedAttribute, struwalkerModel, ganttDataSet, entityIDMap, nonWorkingDays);
+                    struwalkerModel.GanttCharts.Add(plannedAttribute, ganttChartDocument);
                 }
             }
         }
@@ -2353,8 +2351,7 @@ namespace BIMReview
             Guid currentTaskID = Guid.NewGuid();
             float percentComplete = teklaTask.Completeness;
 
-            TimeSpan timeSpan = new TimeSpan();
-            timeSpan = teklaTask.ActualEndDate.Subtract(teklaTask.ActualStartDate);
+            TimeSpan timeSpan = teklaTask.ActualEndDate.Subtract(teklaTask.ActualStartDate);
 
             ganttDataSet.Tables["Tasks"].Rows.Add(currentTaskID,
                         projectKey,
@@ -2384,7 +2381,7 @@ namespace BIMReview
                     teklaTaskChildren.Current.GetReportProperty("GUID",ref partGUID);
                     // The part must already have been exported into mPartMap, or the indexer
                     // throws.
-                    var entity = mPartMap[((Tekla.Structures.Model.Object)teklaTaskChildren.Current).Identifier.ID];
+                    var entity = mPartMap[teklaTaskChildren.Current.Identifier.ID];
 
                     entity.SetAttribute("EUA" + projectKey, taskName);
 
@@ -2406,7 +2403,7 @@ namespace BIMReview
                     teklaTaskChildren.Current.GetReportProperty("GUID", ref partGUID);
                     // Every entity of the assembly is tagged and linked to the task, not just its
                     // main part.
-                    var entities = mAssemblyMap[((Tekla.Structures.Model.Object)teklaTaskChildren.Current).Identifier.ID].Entities.ToList();
+                    var entities = mAssemblyMap[teklaTaskChildren.Current.Identifier.ID].Entities.ToList();
 
                     foreach (var entity in entities)
                     {
@@ -2465,7 +2462,7 @@ namespace BIMReview
 
         private Dictionary<string, Pair<bool, List<DateTime>>> ReadNonWorkingDaysFile(Model teklaModel)
         {
-            var settedNonWorkingDays = new List<Tuple<string, DateTime, DateTime, bool, bool>>();
+            var calendarEvents = new List<Tuple<string, DateTime, DateTime, bool, bool>>();
             string fileName = Path.Combine(teklaModel.GetInfo().ModelPath, "nonworkingdays.nwd");
             if (File.Exists(fileName))
             {
@@ -2486,7 +2483,7 @@ namespace BIMReview
                         {
                             if (line == "END:VEVENT")
                             {
-                                settedNonWorkingDays.Add(new Tuple<string, DateTime, DateTime, bool, bool>(eventDescription, startDate, endDate, isWorkingDay, isDayOfWeekSchedule));
+                                calendarEvents.Add(new Tuple<string, DateTime, DateTime, bool, bool>(eventDescription, startDate, endDate, isWorkingDay, isDayOfWeekSchedule));
                                 break;
                             }
                             else if (line.StartsWith("DTSTART:"))
@@ -2537,7 +2534,7 @@ namespace BIMReview
                 var dictionaryDaysOfWeek = new Dictionary<string, Pair<bool, List<DateTime>>>();
                 // Only day-of-week schedule entries are grouped, keyed by weekday name. Events for
                 // other specific dates are read but left out of the result.
-                foreach (var nonWorkingDates in settedNonWorkingDays.Where(day => day.Item5 == true))
+                foreach (var nonWorkingDates in calendarEvents.Where(day => day.Item5 == true))
                 {
                     if (dictionaryDaysOfWeek.ContainsKey(nonWorkingDates.Item2.DayOfWeek.ToString()))
                     {
