@@ -47,26 +47,26 @@ namespace BIMReview
         }
 
         /// <summary>
-        /// Despite the parameter name, the key is the part's model ID. Elimination runs on every
-        /// call that finds the part. Returns null when the part has no holes.
+        /// The key is the part's model ID. Elimination runs on every call that finds the part.
+        /// Returns null when the part has no holes.
         /// </summary>
-        internal HoleGroupCollection GetHoleGroupCollection(int partGuid)
+        internal HoleGroupCollection GetHoleGroupCollection(int partID)
         {
             var holeGroups = default(HoleGroupCollection);
-            if (PartHoleGroups.TryGetValue(partGuid, out holeGroups))
+            if (PartHoleGroups.TryGetValue(partID, out holeGroups))
             {
                 holeGroups.EliminateHoles();
             }
             return holeGroups;
         }
 
-        internal HoleCollection GetHoleCollection(int partGuid, int boltGroupGuid)
+        internal HoleCollection GetHoleCollection(int partID, int boltGroupID)
         {
             var holeCollection = default(HoleCollection);
             var holeGroups = default(HoleGroupCollection);
-            if (PartHoleGroups.TryGetValue(partGuid, out holeGroups))
+            if (PartHoleGroups.TryGetValue(partID, out holeGroups))
             {
-                holeGroups.HoleCollections.TryGetValue(boltGroupGuid, out holeCollection);
+                holeGroups.HoleCollections.TryGetValue(boltGroupID, out holeCollection);
             }
             return holeCollection;
         }
