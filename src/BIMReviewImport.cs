@@ -272,28 +272,28 @@ namespace BIMReview
                 }
 
                 var phaseNumberAttributeDefinition = entityIdPair.Value.ParentModel.GetAttributeDefinitionByName(PhaseNumberAttributeKey);
-                var value1 = default(object);
-                var value2 = default(object);
+                var numberValue = default(object);
+                var nameValue = default(object);
                 Tekla.Structures.Model.Phase teklaPhase;
                 // The phase number is cast straight to int, so the attribute must hold a boxed int
                 // or the cast throws and the whole import reports failure. The name is optional
                 // and is applied only when its definition exists.
-                if (teklaModelObject.GetPhase(out teklaPhase) && entityIdPair.Value.GetAttribute(phaseNumberAttributeDefinition, out value1))
+                if (teklaModelObject.GetPhase(out teklaPhase) && entityIdPair.Value.GetAttribute(phaseNumberAttributeDefinition, out numberValue))
                 {
                     var phaseNameAttributeDefinition = entityIdPair.Value.ParentModel.GetAttributeDefinitionByName(PhaseNameAttributeKey);
-                    if (phaseNameAttributeDefinition != null && entityIdPair.Value.GetAttribute(phaseNameAttributeDefinition, out value2))
-                        teklaPhase.PhaseName = (string)value2;
-                    teklaPhase.PhaseNumber = (int)value1;
+                    if (phaseNameAttributeDefinition != null && entityIdPair.Value.GetAttribute(phaseNameAttributeDefinition, out nameValue))
+                        teklaPhase.PhaseName = (string)nameValue;
+                    teklaPhase.PhaseNumber = (int)numberValue;
                     teklaModelObject.SetPhase(teklaPhase);
                 }
 
                 // Lot values are read but never written to the model.
                 var lotNumberAttributeDefinition = entityIdPair.Value.ParentModel.GetAttributeDefinitionByName(LotNumberAttributeKey);
-                entityIdPair.Value.GetAttribute(lotNumberAttributeDefinition, out value1);
+                entityIdPair.Value.GetAttribute(lotNumberAttributeDefinition, out numberValue);
 
                 var lotNameAttributeDefinition = entityIdPair.Value.ParentModel.GetAttributeDefinitionByName(LotNameAttributeKey);
                 if (lotNameAttributeDefinition != null)
-                    entityIdPair.Value.GetAttribute(lotNameAttributeDefinition, out value2);
+                    entityIdPair.Value.GetAttribute(lotNameAttributeDefinition, out nameValue);
             }
         }
 
@@ -399,12 +399,12 @@ namespace BIMReview
             var assemblyName = args.Name.Split(new char[] { ',' })[0];
             try
             {
-                var files = System.IO.Directory.GetFiles(pluginPath, assemblyName + ".dll", System.IO.SearchOption.AllDirectories).FirstOrDefault();
-                if (string.IsNullOrEmpty(files) == false)
+                var assemblyFile = System.IO.Directory.GetFiles(pluginPath, assemblyName + ".dll", System.IO.SearchOption.AllDirectories).FirstOrDefault();
+                if (string.IsNullOrEmpty(assemblyFile) == false)
                 {
-                    var ass = System.Reflection.Assembly.LoadFile(files);
-                    if (ass != null)
-                        return ass;
+                    var loadedAssembly = System.Reflection.Assembly.LoadFile(assemblyFile);
+                    if (loadedAssembly != null)
+                        return loadedAssembly;
                 }
             }
             catch { }
