@@ -52,7 +52,7 @@ namespace BIMReview
             base.OnLoad(e);
 
             // Set default values for options (will be overridden later by any values from previous run)
-            this.mSelectedOnlyOptionheckBox.Checked = true;
+            this.mSelectedOnlyOptionCheckBox.Checked = true;
             this.mAttachDrawingOptionCheckBox.Checked = true;
             this.mAttachCamOptionCheckBox.Checked = true;
             this.mAttachGanttChartsOptionCheckBox.Checked = true;
@@ -66,10 +66,9 @@ namespace BIMReview
 
         protected override void OnHelpRequested(HelpEventArgs hevent)
         {
-            string fileName = null;
             // The help file is looked up next to this plugin assembly, not in the working
             // directory. The dialog opens at topic id "1".
-            fileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string fileName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             fileName = Path.Combine(fileName, "BIMReviewPluginHelp.chm");
             Help.ShowHelp(this, fileName, HelpNavigator.TopicId, "1");
             hevent.Handled = true;
@@ -82,7 +81,7 @@ namespace BIMReview
                 Dictionary<string, Object> curOptions = new Dictionary<string, Object>();
 
                 // Collect current parameter values from the form into a dictionary
-                curOptions.Add("selected_parts_only", mSelectedOnlyOptionheckBox.Checked == true ? 1 : 0);
+                curOptions.Add("selected_parts_only", mSelectedOnlyOptionCheckBox.Checked == true ? 1 : 0);
                 curOptions.Add("export_cam_files", this.mAttachCamOptionCheckBox.Checked == true ? 1 : 0);
                 curOptions.Add("cam_file_folder", mCamFolderTextBox.Text);
                 curOptions.Add("export_drawings", this.mAttachDrawingOptionCheckBox.Checked == true ? 1 : 0);
@@ -221,7 +220,7 @@ namespace BIMReview
             this.mControlButtons = new Tekla.Structures.Dialog.UIControls.OkCancel();
             this.mToggleButton = new System.Windows.Forms.Button();
             this.mSelectedOnlyCheckBox = new System.Windows.Forms.CheckBox();
-            this.mSelectedOnlyOptionheckBox = new System.Windows.Forms.CheckBox();
+            this.mSelectedOnlyOptionCheckBox = new System.Windows.Forms.CheckBox();
             this.mAttachCamCheckBox = new System.Windows.Forms.CheckBox();
             this.mAttachCamOptionCheckBox = new System.Windows.Forms.CheckBox();
             this.mCamFileFolderCheckBox = new System.Windows.Forms.CheckBox();
@@ -342,17 +341,17 @@ namespace BIMReview
             this.mSelectedOnlyCheckBox.Text = "Selected objects only";
             this.mSelectedOnlyCheckBox.UseVisualStyleBackColor = true;
             // 
-            // mSelectedOnlyOptionheckBox
+            // mSelectedOnlyOptionCheckBox
             // 
-            this.mSelectedOnlyOptionheckBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
-            this.structuresExtender.SetAttributeName(this.mSelectedOnlyOptionheckBox, "selected_parts_only");
-            this.structuresExtender.SetAttributeTypeName(this.mSelectedOnlyOptionheckBox, "Integer");
-            this.structuresExtender.SetBindPropertyName(this.mSelectedOnlyOptionheckBox, "Checked");
-            this.mSelectedOnlyOptionheckBox.Location = new System.Drawing.Point(222, 32);
-            this.mSelectedOnlyOptionheckBox.Name = "mSelectedOnlyOptionheckBox";
-            this.mSelectedOnlyOptionheckBox.Size = new System.Drawing.Size(361, 20);
-            this.mSelectedOnlyOptionheckBox.TabIndex = 5;
-            this.mSelectedOnlyOptionheckBox.UseVisualStyleBackColor = true;
+            this.mSelectedOnlyOptionCheckBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.structuresExtender.SetAttributeName(this.mSelectedOnlyOptionCheckBox, "selected_parts_only");
+            this.structuresExtender.SetAttributeTypeName(this.mSelectedOnlyOptionCheckBox, "Integer");
+            this.structuresExtender.SetBindPropertyName(this.mSelectedOnlyOptionCheckBox, "Checked");
+            this.mSelectedOnlyOptionCheckBox.Location = new System.Drawing.Point(222, 32);
+            this.mSelectedOnlyOptionCheckBox.Name = "mSelectedOnlyOptionCheckBox";
+            this.mSelectedOnlyOptionCheckBox.Size = new System.Drawing.Size(361, 20);
+            this.mSelectedOnlyOptionCheckBox.TabIndex = 5;
+            this.mSelectedOnlyOptionCheckBox.UseVisualStyleBackColor = true;
             // 
             // mAttachCamCheckBox
             // 
@@ -554,7 +553,7 @@ namespace BIMReview
             this.mParametersPage.Controls.Add(this.mBrowseCamButton);
             this.mParametersPage.Controls.Add(this.mSelectedOnlyCheckBox);
             this.mParametersPage.Controls.Add(this.mDrawingFolderTextBox);
-            this.mParametersPage.Controls.Add(this.mSelectedOnlyOptionheckBox);
+            this.mParametersPage.Controls.Add(this.mSelectedOnlyOptionCheckBox);
             this.mParametersPage.Controls.Add(this.mCamFolderTextBox);
             this.mParametersPage.Controls.Add(this.mAttachCamCheckBox);
             this.mParametersPage.Controls.Add(this.mDrawingFolderCheckBox);
@@ -797,7 +796,7 @@ namespace BIMReview
         private Tekla.Structures.Dialog.UIControls.OkCancel mControlButtons;
         private System.Windows.Forms.Button mToggleButton;
         private System.Windows.Forms.CheckBox mSelectedOnlyCheckBox;
-        private System.Windows.Forms.CheckBox mSelectedOnlyOptionheckBox;
+        private System.Windows.Forms.CheckBox mSelectedOnlyOptionCheckBox;
         private System.Windows.Forms.CheckBox mAttachCamCheckBox;
         private System.Windows.Forms.CheckBox mAttachCamOptionCheckBox;
         private System.Windows.Forms.CheckBox mCamFileFolderCheckBox;

@@ -22,8 +22,7 @@ namespace BIMReview
         /// </summary>
         protected override void OnHelpRequested(HelpEventArgs hevent)
         {
-            string path = null;
-            path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string path = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             path = System.IO.Path.Combine(path, "BIMReviewPluginHelp.chm");
             Help.ShowHelp(this, path, HelpNavigator.TopicId, "2");
             hevent.Handled = true;
