@@ -84,31 +84,31 @@ namespace BIMReview
                             // In an 88-byte record the diameter sits at offset 32, inside the
                             // 40-character name field, so names are assumed to end before it. In a
                             // 116-byte record it sits at 44.
-                            reader.BaseStream.Position = (cursor) + 32;
+                            reader.BaseStream.Position = cursor + 32;
                         }
                         else if (itemByte == 116)
                         {
-                            reader.BaseStream.Position = (cursor) + 44;
+                            reader.BaseStream.Position = cursor + 44;
                         }
                         float diameter = reader.ReadSingle();
 
                         if (itemByte == 88)
                         {
-                            reader.BaseStream.Position = (cursor) + 36;
+                            reader.BaseStream.Position = cursor + 36;
                         }
                         else if (itemByte == 116)
                         {
-                            reader.BaseStream.Position = (cursor) + 48;
+                            reader.BaseStream.Position = cursor + 48;
                         }
                         float length = reader.ReadSingle();
 
                         if (itemByte == 88)
                         {
-                            reader.BaseStream.Position = (cursor) + 40;
+                            reader.BaseStream.Position = cursor + 40;
                         }
                         else if (itemByte == 116)
                         {
-                            reader.BaseStream.Position = (cursor) + 52;
+                            reader.BaseStream.Position = cursor + 52;
                         }
 
                         // The note may scan up to 40 characters, but when no NUL is found only the
@@ -127,12 +127,12 @@ namespace BIMReview
 
                         // Tail fields are addressed from the record end, so they hold for both
                         // layouts. For 88 bytes the weight is at offset 60; for 116 it is at 88.
-                        reader.BaseStream.Position = (cursor) + itemByte - 28;
-                        float weight0 = reader.ReadSingle();
+                        reader.BaseStream.Position = cursor + itemByte - 28;
+                        float weight = reader.ReadSingle();
 
 
                         // The pack type byte sits 36 bytes before the end, at offset 52 or 80.
-                        reader.BaseStream.Position = (cursor) + itemByte - 36;
+                        reader.BaseStream.Position = cursor + itemByte - 36;
                         ScrewItemType type = ScrewItemType.Unknown;
                         byte packType = reader.ReadByte();
                         switch (packType)
@@ -161,63 +161,63 @@ namespace BIMReview
 
                         if (type == ScrewItemType.BoltCSK || type == ScrewItemType.BoltCup || type == ScrewItemType.BoltXOX)
                         {
-                            BoltItem boltItem = new BoltItem(name, note, diameter, length, weight0);
+                            BoltItem boltItem = new BoltItem(name, note, diameter, length, weight);
                             boltItem.Type = type;
                             boltList.Add(boltItem);
 
                             // AddDist is read from the same offset as the weight passed to the
                             // constructor, so for bolts both hold the same value.
-                            reader.BaseStream.Position = (cursor) + itemByte - 28;
+                            reader.BaseStream.Position = cursor + itemByte - 28;
                             boltItem.AddDist = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 24;
+                            reader.BaseStream.Position = cursor + itemByte - 24;
                             boltItem.TopThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 20;
+                            reader.BaseStream.Position = cursor + itemByte - 20;
                             boltItem.ThreadLen = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 16;
+                            reader.BaseStream.Position = cursor + itemByte - 16;
                             boltItem.WasherTol = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 12;
+                            reader.BaseStream.Position = cursor + itemByte - 12;
                             boltItem.SpanSize = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 8;
+                            reader.BaseStream.Position = cursor + itemByte - 8;
                             boltItem.TopDiam = reader.ReadSingle();
                         }
                         else if (type == ScrewItemType.Nut)
                         {
-                            NutItem nutItem = new NutItem(name, note, diameter, length, weight0);
+                            NutItem nutItem = new NutItem(name, note, diameter, length, weight);
                             nutList.Add(nutItem);
 
-                            reader.BaseStream.Position = (cursor) + itemByte - 24;
+                            reader.BaseStream.Position = cursor + itemByte - 24;
                             nutItem.CalcThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 20;
+                            reader.BaseStream.Position = cursor + itemByte - 20;
                             nutItem.RealThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 16;
+                            reader.BaseStream.Position = cursor + itemByte - 16;
                             nutItem.InnerDiam = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 12;
+                            reader.BaseStream.Position = cursor + itemByte - 12;
                             nutItem.SpanSize = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 8;
+                            reader.BaseStream.Position = cursor + itemByte - 8;
                             nutItem.TopDiam = reader.ReadSingle();
                         }
                         else if (type == ScrewItemType.Stud)
                         {
-                            StudItem studItem = new StudItem(name, note, diameter, length, weight0);
+                            StudItem studItem = new StudItem(name, note, diameter, length, weight);
                             studList.Add(studItem);
 
-                            reader.BaseStream.Position = (cursor) + itemByte - 24;
+                            reader.BaseStream.Position = cursor + itemByte - 24;
                             studItem.TopThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 8;
+                            reader.BaseStream.Position = cursor + itemByte - 8;
                             studItem.TopDiam = reader.ReadSingle();
                         }
                         else if (type == ScrewItemType.Washer)
                         {
-                            WasherItem washerItem = new WasherItem(name, note, diameter, length, weight0);
+                            WasherItem washerItem = new WasherItem(name, note, diameter, length, weight);
                             washerList.Add(washerItem);
 
-                            reader.BaseStream.Position = (cursor) + itemByte - 24;
+                            reader.BaseStream.Position = cursor + itemByte - 24;
                             washerItem.CalcThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 20;
+                            reader.BaseStream.Position = cursor + itemByte - 20;
                             washerItem.RealThick = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 16;
+                            reader.BaseStream.Position = cursor + itemByte - 16;
                             washerItem.InnerDiam = reader.ReadSingle();
-                            reader.BaseStream.Position = (cursor) + itemByte - 12;
+                            reader.BaseStream.Position = cursor + itemByte - 12;
                             washerItem.OuterDiam = reader.ReadSingle();
                         }
 
