@@ -36,21 +36,21 @@ namespace BIMReview
             // still uses the original string.
             ProfileConversion.ConvertToCurrentUnits(part.Profile.ProfileString, ref profileName);
 
-            var li = new LibraryProfileItem();
-            li.Select(part.Profile.ProfileString);
+            var profileItem = new LibraryProfileItem();
+            profileItem.Select(part.Profile.ProfileString);
 
-            switch (li.ProfileItemType)
+            switch (profileItem.ProfileItemType)
             {
                 case ProfileItem.ProfileItemTypeEnum.PROFILE_I:
                 {
                     var ip = new IProfile(profileName);
-                    ip.Width = li.GetValue("b");
-                    ip.Depth = li.GetValue("h");
-                    ip.WebThickness = li.GetValue("s");
-                    ip.FlangeThickness = li.GetValue("t");
-                    ip.FilletRadius = li.GetValue("r1");
-                    ip.FlangeEdgeRadius = li.GetValue("r2");
-                    ip.FlangeSlope = li.GetValue("fs");
+                    ip.Width = profileItem.GetValue("b");
+                    ip.Depth = profileItem.GetValue("h");
+                    ip.WebThickness = profileItem.GetValue("s");
+                    ip.FlangeThickness = profileItem.GetValue("t");
+                    ip.FilletRadius = profileItem.GetValue("r1");
+                    ip.FlangeEdgeRadius = profileItem.GetValue("r2");
+                    ip.FlangeSlope = profileItem.GetValue("fs");
                     this.Cache.Add(part.Profile.ProfileString, ip);
                     return ip;
                 }
@@ -60,13 +60,13 @@ namespace BIMReview
                 case ProfileItem.ProfileItemTypeEnum.PROFILE_C:
                 {
                     var up = new AC.Applications.StruWalker.Controls.Profiles.UProfile(profileName);
-                    up.FlangeWidth = li.GetValue("b");
-                    up.Depth = li.GetValue("h");
-                    up.WebThickness = li.GetValue("s");
-                    up.FlangeThickness = li.GetValue("t");
-                    up.FilletRadius = li.GetValue("r1");
-                    up.EdgeRadius = li.GetValue("r2");
-                    up.FlangeSlope = li.GetValue("fs");
+                    up.FlangeWidth = profileItem.GetValue("b");
+                    up.Depth = profileItem.GetValue("h");
+                    up.WebThickness = profileItem.GetValue("s");
+                    up.FlangeThickness = profileItem.GetValue("t");
+                    up.FilletRadius = profileItem.GetValue("r1");
+                    up.EdgeRadius = profileItem.GetValue("r2");
+                    up.FlangeSlope = profileItem.GetValue("fs");
                     this.Cache.Add(part.Profile.ProfileString, up);
                     return up;
                 }
@@ -74,13 +74,13 @@ namespace BIMReview
                 case ProfileItem.ProfileItemTypeEnum.PROFILE_T:
                 {
                     var tp = new AC.Applications.StruWalker.Controls.Profiles.TProfile(profileName);
-                    tp.Depth = li.GetValue("h");
-                    tp.FlangeWidth = li.GetValue("b");
-                    tp.WebThickness = li.GetValue("s");
-                    tp.FlangeThickness = li.GetValue("t");
-                    tp.FilletRadius = li.GetValue("r1");
-                    tp.FlangeEdgeRadius = li.GetValue("r2");
-                    tp.FlangeSlope = li.GetValue("fs");
+                    tp.Depth = profileItem.GetValue("h");
+                    tp.FlangeWidth = profileItem.GetValue("b");
+                    tp.WebThickness = profileItem.GetValue("s");
+                    tp.FlangeThickness = profileItem.GetValue("t");
+                    tp.FilletRadius = profileItem.GetValue("r1");
+                    tp.FlangeEdgeRadius = profileItem.GetValue("r2");
+                    tp.FlangeSlope = profileItem.GetValue("fs");
                     this.Cache.Add(part.Profile.ProfileString, tp);
                     return tp;
                 }
@@ -88,11 +88,11 @@ namespace BIMReview
                 case ProfileItem.ProfileItemTypeEnum.PROFILE_L:
                 {
                     var lp = new AC.Applications.StruWalker.Controls.Profiles.LProfile(profileName);
-                    lp.Depth = li.GetValue("h");
-                    lp.Width = li.GetValue("b");
-                    lp.Thickness = li.GetValue("t1");
-                    lp.FilletRadius = li.GetValue("r1");
-                    lp.EdgeRadius = li.GetValue("r2");
+                    lp.Depth = profileItem.GetValue("h");
+                    lp.Width = profileItem.GetValue("b");
+                    lp.Thickness = profileItem.GetValue("t1");
+                    lp.FilletRadius = profileItem.GetValue("r1");
+                    lp.EdgeRadius = profileItem.GetValue("r2");
 
                     this.Cache.Add(part.Profile.ProfileString, lp);
                     return lp;
@@ -101,8 +101,8 @@ namespace BIMReview
                 case ProfileItem.ProfileItemTypeEnum.PROFILE_P:
                 {
                     var rhs = new AC.Applications.StruWalker.Controls.Profiles.RHSProfile(profileName);
-                    rhs.Height = li.GetValue("h");
-                    rhs.Width = li.GetValue("b");
+                    rhs.Height = profileItem.GetValue("h");
+                    rhs.Width = profileItem.GetValue("b");
                     // A missing width comes back as 0 and is read as a square section. For
                     // example, h = 100 and no b gives 100 x 100.
                     if (rhs.Width == 0)
@@ -110,8 +110,8 @@ namespace BIMReview
                         rhs.Width = rhs.Height;
                     }
 
-                    rhs.Thickness = li.GetValue("t");
-                    rhs.OuterFilletRadius = li.GetValue("r");
+                    rhs.Thickness = profileItem.GetValue("t");
+                    rhs.OuterFilletRadius = profileItem.GetValue("r");
                     // The inner radius is the outer radius less the wall thickness, floored at
                     // zero. For example, r = 10 and t = 6 gives 4, and r = 5 and t = 6 gives 0.
                     rhs.InnerFilletRadius = Math.Max(rhs.OuterFilletRadius - rhs.Thickness, 0);
@@ -124,8 +124,8 @@ namespace BIMReview
                     var chs = new AC.Applications.StruWalker.Controls.Profiles.CHSProfile(profileName);
                     // The catalogue gives the diameter, so it is halved. For example, d = 168.3
                     // gives an outer radius of 84.15.
-                    chs.OuterRadius = 0.5 * li.GetValue("d");
-                    chs.Thickness = li.GetValue("t");
+                    chs.OuterRadius = 0.5 * profileItem.GetValue("d");
+                    chs.Thickness = profileItem.GetValue("t");
                     this.Cache.Add(part.Profile.ProfileString, chs);
                     return chs;
                 }
